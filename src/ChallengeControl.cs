@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum OldTrick { None, Hang5, Manual, HalfCabFlair, HalfCab, NoFooter, BarSpin, Spin180, Spin360, Spin540, Spin720, Spin900, Spin1080, Flip360, Flip540, Flip720, Flip900, Flip1080, Air, FeebleGrind, SmithGrind, BoardSlide, BriFlip, FlipFakie, BunnyHop, Fakie }
+
 public class ChallengeControl : MonoBehaviour {
 
 	private OldPlayerControl pc;
@@ -23,9 +25,9 @@ public class ChallengeControl : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Nothing is timed or counted unless the menu state is Playing, so pauses and menus freeze
+		// Nothing is timed or counted unless the menu state is Play, so pauses and menus freeze
 		// both clocks.
-		if(mc.gameState != GameState.Playing) {
+		if(mc.gameState != OldGameState.Play) {
 			return;
 		}
 		

@@ -2,6 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
+public enum GameState { Menu, Play }
+
+public enum GameMode { Freestyle }
+
 /// <summary>
 /// Switches between menu, mode select, play, customization, trick book and results screens, and
 /// restores saved frame color, sticker and shoe choices at startup.

@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 
+public enum OldGameState { Menu, Play }
+
+public enum OldGameMode { Line, Freestyle, Tutorial }
+
 public class OldMenuControl : MonoBehaviour {
 
 	//UI

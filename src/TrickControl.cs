@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum Trick { Nollie, HeelWhip, TailWhip, FrontFlip, BackFlip, Right360, Left360, BarSpinRight, BarSpinLeft, OneHander, Bri, BunnyHop, NoFooter, TailGrab, BoardSlide, NoseGrind, TailGrind, SmithGrind, FeebleGrind, HandPlant, EggPlant }
+
 public class TrickControl : MonoBehaviour
 {
 

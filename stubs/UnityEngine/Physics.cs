@@ -1,0 +1,255 @@
+// Plain stand-in for Unity's physics: bodies integrate, boxes touch and push out, collision/trigger messages, raycasts.
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction.normalized;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public Collider collider { get; internal set; }
+    }
+
+    public static class Physics
+    {
+        const float Touch = 0.01f;
+
+        // A box collider with its owning body and world bounds, taken once a step and after push-outs.
+        class Box
+        {
+            public BoxCollider collider;
+            public Rigidbody body;
+            public Vector3 min, max;
+
+            public void Refresh()
+            {
+                collider.GetBounds(out min, out max);
+            }
+        }
+
+        class Contact
+        {
+            public GameObject receiver;
+            public Collision collision;
+        }
+
+        // Pairs keyed by reference, whatever Object.Equals says about destroyed objects.
+        class PairComparer : IEqualityComparer<(Collider, Collider)>
+        {
+            public bool Equals((Collider, Collider) a, (Collider, Collider) b)
+            {
+                return ReferenceEquals(a.Item1, b.Item1) && ReferenceEquals(a.Item2, b.Item2);
+            }
+
+            public int GetHashCode((Collider, Collider) p)
+            {
+                return RuntimeHelpers.GetHashCode(p.Item1) * 31 + RuntimeHelpers.GetHashCode(p.Item2);
+            }
+        }
+
+        static readonly PairComparer comparer = new PairComparer();
+        static Dictionary<(Collider, Collider), Contact> contacts = new Dictionary<(Collider, Collider), Contact>(comparer);
+        static HashSet<(Collider, Collider)> triggers = new HashSet<(Collider, Collider)>(comparer);
+
+        internal static void Reset()
+        {
+            contacts.Clear();
+            triggers.Clear();
+        }
+
+        // One step: integrate the bodies, resolve contacts against static boxes, then send the messages.
+        internal static void Simulate(float dt)
+        {
+            Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
+            foreach (Rigidbody rb in bodies) rb.Integrate(dt);
+
+            List<Box> boxes = new List<Box>();
+            foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!c.enabled) continue;
+                Box box = new Box { collider = c, body = c.body };
+                box.Refresh();
+                boxes.Add(box);
+            }
+
+            Dictionary<(Collider, Collider), Contact> seen = new Dictionary<(Collider, Collider), Contact>(comparer);
+            HashSet<(Collider, Collider)> seenTriggers = new HashSet<(Collider, Collider)>(comparer);
+            List<(GameObject, string, object)> messages = new List<(GameObject, string, object)>();
+
+            foreach (Rigidbody rb in bodies)
+            {
+                if (rb.isKinematic) continue;
+                Vector3 impact = rb.velocity;
+                List<Box> own = boxes.FindAll(b => ReferenceEquals(b.body, rb));
+                foreach (Box a in own)
+                {
+                    foreach (Box b in boxes)
+                    {
+                        if (ReferenceEquals(b.body, rb) || !Touching(a, b)) continue;
+                        if (a.collider.isTrigger || b.collider.isTrigger)
+                        {
+                            var key = (a.collider, b.collider);
+                            if (!seenTriggers.Contains(key) && !triggers.Contains(key))
+                            {
+                                messages.Add((Receiver(a), "OnTriggerEnter", b.collider));
+                                messages.Add((Receiver(b), "OnTriggerEnter", a.collider));
+                            }
+                            seenTriggers.Add(key);
+                            seenTriggers.Add((b.collider, a.collider));
+                            continue;
+                        }
+                        Vector3 point = (Vector3.Max(a.min, b.min) + Vector3.Min(a.max, b.max)) * 0.5f;
+                        Vector3 other = b.body != null ? b.body.velocity : Vector3.zero;
+                        Record(seen, messages, a.collider, b.collider, rb.gameObject, impact - other, point);
+                        if (b.body == null)
+                        {
+                            PushOut(rb, a, b);
+                            foreach (Box o in own) o.Refresh();
+                        }
+                        else if (b.body.isKinematic)
+                        {
+                            Record(seen, messages, b.collider, a.collider, b.body.gameObject, other - impact, point);
+                        }
+                    }
+                }
+            }
+
+            List<(GameObject, string, object)> exits = new List<(GameObject, string, object)>();
+            foreach (KeyValuePair<(Collider, Collider), Contact> pair in contacts)
+            {
+                if (!seen.ContainsKey(pair.Key)) exits.Add((pair.Value.receiver, "OnCollisionExit", pair.Value.collision));
+            }
+            contacts = seen;
+            triggers = seenTriggers;
+
+            exits.AddRange(messages);
+            foreach ((GameObject go, string message, object arg) in exits)
+            {
+                if (go != null && go.activeInHierarchy) go.Send(message, arg);
+            }
+        }
+
+        // The object told of a trigger pair: the trigger's own object, or the body's object for a body's collider.
+        static GameObject Receiver(Box box)
+        {
+            return box.collider.isTrigger || box.body == null ? box.collider.gameObject : box.body.gameObject;
+        }
+
+        static void Record(Dictionary<(Collider, Collider), Contact> seen, List<(GameObject, string, object)> messages,
+            Collider self, Collider other, GameObject receiver, Vector3 relativeVelocity, Vector3 point)
+        {
+            var key = (self, other);
+            if (seen.ContainsKey(key)) return;
+            Collision collision = new Collision
+            {
+                collider = other,
+                relativeVelocity = relativeVelocity,
+                contacts = new[] { new ContactPoint { thisCollider = self, otherCollider = other, point = point } }
+            };
+            seen[key] = new Contact { receiver = receiver, collision = collision };
+            messages.Add((receiver, contacts.ContainsKey(key) ? "OnCollisionStay" : "OnCollisionEnter", collision));
+        }
+
+        static bool Touching(Box a, Box b)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                if (a.min[i] > b.max[i] + Touch || b.min[i] > a.max[i] + Touch) return false;
+            }
+            return true;
+        }
+
+        // Moves the body out of the static box along the axis of least overlap and stops its motion into it.
+        static void PushOut(Rigidbody rb, Box a, Box b)
+        {
+            int axis = 0;
+            float least = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float overlap = Mathf.Min(a.max[i], b.max[i]) - Mathf.Max(a.min[i], b.min[i]);
+                if (overlap < least)
+                {
+                    least = overlap;
+                    axis = i;
+                }
+            }
+            float up = b.max[axis] - a.min[axis], down = a.max[axis] - b.min[axis];
+            float sign = up <= down ? 1f : -1f;
+            float distance = Mathf.Max(Mathf.Min(up, down), 0f);
+            Vector3 dir = new Vector3(axis == 0 ? sign : 0f, axis == 1 ? sign : 0f, axis == 2 ? sign : 0f);
+            if (distance > 0f) rb.transform.position += dir * distance;
+            float into = Vector3.Dot(rb.velocity, dir);
+            if (into < 0f) rb.velocity -= dir * into;
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            return Raycast(ray, out hitInfo, maxDistance, null);
+        }
+
+        // Nearest enabled non-trigger box along the ray, skipping those of the given body.
+        internal static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, Rigidbody skip)
+        {
+            hitInfo = default(RaycastHit);
+            Vector3 o = ray.origin, d = ray.direction;
+            if (d.sqrMagnitude < 1e-12f) return false;
+            bool found = false;
+            foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!c.enabled || c.isTrigger || (skip != null && ReferenceEquals(c.body, skip))) continue;
+                Vector3 min, max;
+                c.GetBounds(out min, out max);
+                float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+                int axis = -1;
+                bool miss = false;
+                for (int i = 0; i < 3 && !miss; i++)
+                {
+                    if (Mathf.Abs(d[i]) < 1e-9f)
+                    {
+                        miss = o[i] < min[i] || o[i] > max[i];
+                        continue;
+                    }
+                    float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+                    if (t1 > t2)
+                    {
+                        float s = t1;
+                        t1 = t2;
+                        t2 = s;
+                    }
+                    if (t1 > tmin)
+                    {
+                        tmin = t1;
+                        axis = i;
+                    }
+                    if (t2 < tmax) tmax = t2;
+                }
+                // tmin < 0: the origin is inside the box (or the box is behind it).
+                if (miss || axis < 0 || tmin > tmax || tmin < 0f || tmin > maxDistance || (found && tmin >= hitInfo.distance)) continue;
+                float n = d[axis] > 0f ? -1f : 1f;
+                hitInfo = new RaycastHit
+                {
+                    point = o + d * tmin,
+                    normal = new Vector3(axis == 0 ? n : 0f, axis == 1 ? n : 0f, axis == 2 ? n : 0f),
+                    distance = tmin,
+                    collider = c
+                };
+                found = true;
+            }
+            return found;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine.Random: random numbers from one System.Random.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random rng = new System.Random();
+
+        public static void InitState(int seed) { rng = new System.Random(seed); }
+
+        public static float Range(float min, float max)
+        {
+            return min + (max - min) * (float)rng.NextDouble();
+        }
+
+        public static int Range(int min, int max)
+        {
+            if (min == max) return min;
+            if (min < max) return rng.Next(min, max);
+            return rng.Next(max + 1, min + 1);
+        }
+    }
+}

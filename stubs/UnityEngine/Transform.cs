@@ -1,0 +1,128 @@
+// Stand-in for UnityEngine.Transform and RectTransform: the hierarchy and the local and world poses (scale is stored only).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal List<Transform> children = new List<Transform>();
+        Transform parentValue;
+
+        public Vector3 localPosition { get; set; } = Vector3.zero;
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Transform parent
+        {
+            get { return parentValue; }
+            set { SetParent(value, true); }
+        }
+
+        internal void SetParent(Transform newParent, bool keepWorldPose)
+        {
+            Vector3 p = position;
+            Quaternion r = rotation;
+            if (parentValue != null) parentValue.children.Remove(this);
+            parentValue = newParent;
+            if (newParent != null) newParent.children.Add(this);
+            if (keepWorldPose)
+            {
+                position = p;
+                rotation = r;
+            }
+            if (gameObject.activeInHierarchy) Engine.Awaken(gameObject);
+        }
+
+        public Vector3 position
+        {
+            get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+            set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
+            set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return localRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+
+        public Vector3 TransformPoint(Vector3 point)
+        {
+            return position + rotation * point;
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 point)
+        {
+            return Quaternion.Inverse(rotation) * (point - position);
+        }
+
+        public Vector3 TransformDirection(Vector3 direction)
+        {
+            return rotation * direction;
+        }
+
+        public Vector3 InverseTransformDirection(Vector3 direction)
+        {
+            return Quaternion.Inverse(rotation) * direction;
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
+            else rotation = Quaternion.Euler(eulers) * rotation;
+        }
+
+        [Obsolete("FindChild has been deprecated. Use Find instead (UnityUpgradable) -> Find([mscorlib] System.String)", false)]
+        public Transform FindChild(string path)
+        {
+            Transform t = this;
+            foreach (string part in path.Split('/'))
+            {
+                t = t.children.Find(c => c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
+
+        public int childCount { get { return children.Count; } }
+
+        public IEnumerator GetEnumerator()
+        {
+            return children.ToArray().GetEnumerator();
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+    }
+}
