@@ -81,15 +81,13 @@ public class GameControl : MonoBehaviour
 			colors.Add(new Color(Random.Range(0f, 255f) / (float)255, Random.Range(0f, 255f) / (float)255, Random.Range(0f, 255f) / (float)255));
 		}
 
-		// Stored values are one step ahead of the index Next* will produce; the -1 here is undone
-		// by the ++ inside NextShoe and NextSticker. A stored 0 skips restoring and keeps the
-		// scene's default.
+		// The stored sticker is one step ahead of the index NextSticker will produce; the -1 here
+		// is undone by its ++. A stored 0 skips restoring and keeps the scene's default.
 		if (PlayerPrefs.GetInt("ShoeInt") != 0)
 		{
-			// NextShoe first hides the child at the current ShoeInt, so the scene's first shoe
-			// stays visible when a later one is restored.
-			ShoeInt = PlayerPrefs.GetInt("ShoeInt") - 1;
-			NextShoe();
+			// Each NextShoe hides the shown shoe and shows the next, so stepping from the scene's
+			// first shoe up to the stored index leaves only that one visible.
+			for (int i = PlayerPrefs.GetInt("ShoeInt"); i > 0; i--) NextShoe();
         }
 		if (PlayerPrefs.GetInt("StickerInt") != 0)
 		{
@@ -393,6 +391,7 @@ public class GameControl : MonoBehaviour
 
 	void Update()
 	{
+		playTimeToAd += Time.deltaTime;
 		if (pc.balancing)
 		{
 			bb.gameObject.SetActive(true);

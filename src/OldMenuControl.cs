@@ -84,17 +84,16 @@ public class OldMenuControl : MonoBehaviour {
 		//shoe int
 		if (PlayerPrefs.GetInt("ShoeInt")!=0)
 		{
-			// The saved index is stepped back by one and then advanced by NextShoe, which applies
-			// the stored shoe and re-saves it. A stored 0 skips this block, so shoe 0 is never
-			// re-applied here, and the setup must already show child 0.
-			ShoeInt = PlayerPrefs.GetInt("ShoeInt")-1;
-			NextShoe();
+			// NextShoe hides the shown shoe and shows the next, so stepping from child 0, which the
+			// setup shows, up to the saved index leaves only that shoe shown, and re-saves it. A
+			// stored 0 skips this block.
+			for (int i = PlayerPrefs.GetInt("ShoeInt"); i > 0; i--) NextShoe();
 		}
 		//sticker int
 		if (PlayerPrefs.GetInt("StickerInt")!=0)
 		{
-			// This uses the same step-back-then-Next pattern as the shoes, so NextSticker sets the
-			// deck texture and re-saves the index. A stored 0 leaves the material's current
+			// The saved index is stepped back by one, so NextSticker sets the deck texture and
+			// re-saves the index. A stored 0 leaves the material's current
 			// texture unchanged.
 			StickerInt = PlayerPrefs.GetInt("StickerInt")-1;
 			NextSticker();

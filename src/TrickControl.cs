@@ -21,6 +21,8 @@ public class TrickControl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Only play time counts, so the session ends once and the menus stay usable after it.
+        if (gc.gameState != GameState.Play) return;
         playTime += Time.deltaTime;
 
 		// 240 seconds is the four-minute session.
