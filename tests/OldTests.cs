@@ -179,7 +179,7 @@ public class OldTests
         mc.LineGUI.transform.FindChild("ButtonPanel").GetChild(0).FindChild("LinePlayButton").GetComponent<Button>().onClick.Invoke();
     }
 
-    // Line 1's status and number as the line list shows them.
+    // Each line's number and status, as the line list shows them.
     string[] LineList()
     {
         return mc.LineGUI.transform.FindChild("ButtonPanel").Cast<Transform>().SelectMany(b => new[] { Text(b, "LineNumber"), Text(b, "Status") }).ToArray();
@@ -521,6 +521,7 @@ public class OldTests
         Play();
         Swipe(200, 400, 200, 500);
         Engine.Step(220);
+        // Backwards into the Hitter wall at 1.94, then forwards into the rail's end at 3.89.
         Assert.Equal(-7.25f, pc.transform.position.z, 2);
         Swipe(200, 600, 200, 400, 2);
         Engine.Step(500);
