@@ -32,7 +32,7 @@ public static class Program
             }
             catch (Exception e)
             {
-                Console.WriteLine("error: " + e.Message);
+                Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
             }
         }
         return 0;
