@@ -73,7 +73,7 @@ public static class Scenes
         return map;
     }
 
-    // The parts both riders share: the Board box holding the origin, the sounds and two shoes with two styles each.
+    // The parts both riders share: the Board box holding the origin, the sounds and two shoes with three styles each.
     static GameObject RiderBase(string name, float mass, out GameObject leftShoe, out GameObject rightShoe)
     {
         GameObject rider = Make(name, null, new Vector3(0, 0.1f, 0), typeof(Rigidbody));
@@ -81,8 +81,8 @@ public static class Scenes
         Box("Board", rider.transform, Vector3.zero, new Vector3(0.4f, 0.2f, 1));
         GameObject audio = Make("Audio", rider.transform);
         foreach (string sound in new[] { "Roll", "Grind", "Land", "Jump", "Crash", "Cheer" }) Make(sound, audio.transform, typeof(AudioSource));
-        leftShoe = Limb("LeftShoe", rider.transform, new Vector3(-0.1f, 0.15f, 0), 2);
-        rightShoe = Limb("RightShoe", rider.transform, new Vector3(0.1f, 0.15f, -0.2f), 2);
+        leftShoe = Limb("LeftShoe", rider.transform, new Vector3(-0.1f, 0.15f, 0), 3);
+        rightShoe = Limb("RightShoe", rider.transform, new Vector3(0.1f, 0.15f, -0.2f), 3);
         Rider = rider;
         return rider;
     }

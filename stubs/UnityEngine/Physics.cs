@@ -173,14 +173,15 @@ namespace UnityEngine
             return true;
         }
 
-        // Moves the body out of the static box along the axis of least overlap and stops its motion into it.
+        // Moves the body out of the static box along the axis of least overlap (the shorter way out
+        // along each axis, so a thin box deep inside a wide one leaves by the near face) and stops its motion into it.
         static void PushOut(Rigidbody rb, Box a, Box b)
         {
             int axis = 0;
             float least = float.PositiveInfinity;
             for (int i = 0; i < 3; i++)
             {
-                float overlap = Mathf.Min(a.max[i], b.max[i]) - Mathf.Max(a.min[i], b.min[i]);
+                float overlap = Mathf.Min(b.max[i] - a.min[i], a.max[i] - b.min[i]);
                 if (overlap < least)
                 {
                     least = overlap;
