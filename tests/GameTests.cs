@@ -285,20 +285,23 @@ public class GameTests
     [Fact]
     public void G7_BalanceDriftsHorizontalPullsItBackAndPast100TheRiderCrashesFor3s()
     {
-        RideToRail(0, 0);
+        // Coasting slows 1 a second, so let go 16.5 before the rail: a slow grind (1.6) outlasts the balance.
+        Play();
+        Stick(0, 1);
+        CrossPlatformInputManager.SetButtonDown("Grind");
+        StepUntil(() => pc.transform.position.z > 9f, 300);
         Stick(0, 0);
+        Assert.True(StepUntil(() => pc.grinding, 400));
+        Assert.InRange(pc.speed, 1.55f, 1.8f);
         Engine.Step(10);
         float drift = pc.balancingDirection;
         Assert.True(Mathf.Abs(drift) > 5);
         Stick(-Mathf.Sign(drift), 0);
         Engine.Step(5);
         Assert.True(Mathf.Abs(pc.balancingDirection) < Mathf.Abs(drift) - 2);
-
-        HandPlant(-1);
-        Assert.True(pc.handPlant);
-        Stick(0, 1);
-        Assert.True(StepUntil(() => pc.crashed, 100));
-        Assert.True(Mathf.Abs(pc.balancingDirection) > 100);
+        Stick(0, 0);
+        Assert.True(StepUntil(() => pc.crashed, 200));
+        Assert.True(Mathf.Abs(pc.balancingDirection) > 100 && pc.transform.position.z < 32);
         Assert.True(pc.transform.FindChild("Audio/Crash").GetComponent<AudioSource>().isPlaying);
         foreach (GameObject limb in new[] { pa.leftShoe, pa.rightShoe, pa.leftHand, pa.rightHand })
         {
@@ -306,15 +309,15 @@ public class GameTests
             Assert.False(limb.GetComponent<Rigidbody>().isKinematic);
             Assert.True(limb.GetComponent<BoxCollider>().enabled);
         }
+        CrossPlatformInputManager.SetButtonUp("Grind");
+        Stick(0, 1);
         Engine.Step(145);
         Assert.True(pc.crashed);
         Assert.Equal(0f, pc.speed);
-        Assert.True(Mathf.Abs(pc.transform.position.x + 7.5f) < 1);
         Engine.Step(10);
         Assert.False(pc.crashed);
         Assert.Same(pc.transform, pa.leftShoe.transform.parent);
         Assert.True(pa.rightHand.GetComponent<Rigidbody>().isKinematic);
-        Engine.Step(50);
         Assert.True(pc.speed > 0);
     }
 
@@ -342,6 +345,8 @@ public class GameTests
         HandPlant(-1);
         Assert.True(pc.handPlant && pc.balancing);
         Assert.EndsWith("EggPlant\n", Combo);
+        Assert.True(StepUntil(() => pc.crashed, 80));
+        Assert.True(Mathf.Abs(pc.transform.position.x + 7.5f) < 1);
         HandPlant(1);
         Assert.True(pc.handPlant);
         Assert.EndsWith("HandPlant\n", Combo);
