@@ -350,6 +350,8 @@ public class GameTests
         HandPlant(1);
         Assert.True(pc.handPlant);
         Assert.EndsWith("HandPlant\n", Combo);
+        Press("Jump");
+        Assert.False(pc.handPlant || pc.balancing || pc.crashed);
 
         foreach (var (v, pitch) in new[] { (1f, 45f), (-1f, 315f) })
         {
