@@ -97,12 +97,13 @@ public class OldTests
         mc.NextColor();
         mc.NextSticker();
         mc.NextShoe();
+        mc.NextShoe();
         string color = mc.scooterMat.color.ToString();
         Start(true);
         Assert.Equal(color, mc.scooterMat.color.ToString());
         Assert.Same(mc.deckTextures[1], mc.deckMat.mainTexture);
-        Assert.Equal(new[] { false, true }, Styles(pc.leftShoe));
-        Assert.Equal(new[] { false, true }, Styles(pc.rightShoe));
+        Assert.Equal(new[] { false, false, true }, Styles(pc.leftShoe));
+        Assert.Equal(new[] { false, false, true }, Styles(pc.rightShoe));
     }
 
     [Fact]
@@ -575,11 +576,11 @@ public class OldTests
         mc.NextSticker();
         Assert.Same(mc.deckTextures[0], mc.deckMat.mainTexture);
         mc.PrevShoe();
-        Assert.Equal(new[] { false, true }, Styles(pc.leftShoe));
-        Assert.Equal(new[] { false, true }, Styles(pc.rightShoe));
-        Assert.Equal(1, PlayerPrefs.GetInt("ShoeInt"));
+        Assert.Equal(new[] { false, false, true }, Styles(pc.leftShoe));
+        Assert.Equal(new[] { false, false, true }, Styles(pc.rightShoe));
+        Assert.Equal(2, PlayerPrefs.GetInt("ShoeInt"));
         mc.NextShoe();
-        Assert.Equal(new[] { true, false }, Styles(pc.rightShoe));
+        Assert.Equal(new[] { true, false, false }, Styles(pc.rightShoe));
         Assert.Equal(0, PlayerPrefs.GetInt("ShoeInt"));
 
         PlayerPrefs.SetInt("FirstPlay", 1);
