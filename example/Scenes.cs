@@ -116,6 +116,16 @@ public static class Scenes
         return new[] { play, Make("CustomCamera", null, new Vector3(2, 1, 2), typeof(Camera)), Make("DemoCamera", null, typeof(Camera), typeof(DemoCam)) };
     }
 
+    // The mode screen both flows fill in: the map's name, the best freestyle score and the lines completed.
+    static GameObject ModeGui(Transform canvas)
+    {
+        GameObject modeGUI = Ui("ModeGUI", canvas);
+        Ui("MapText", modeGUI.transform, typeof(Text));
+        Ui("FreestyleScoreText", Ui("FreestylePlayButton", modeGUI.transform).transform, typeof(Text));
+        Ui("LineText", Ui("LineMode", modeGUI.transform).transform, typeof(Text));
+        return modeGUI;
+    }
+
     static void Shared()
     {
         Make("Music", Make("Audio", null).transform, typeof(AudioSource)).GetComponent<AudioSource>().Play();
@@ -154,10 +164,7 @@ public static class Scenes
         GameObject balanceBar = Ui("BalanceBar", gameUI.transform);
         Ui("Indicator", balanceBar.transform);
         Ui("ComboText", gameUI.transform, typeof(Text));
-        GameObject modeGUI = Ui("ModeGUI", canvas);
-        Ui("FreestyleScoreText", Ui("FreestylePlayButton", modeGUI.transform).transform, typeof(Text));
-        Ui("LineText", Ui("LineMode", modeGUI.transform).transform, typeof(Text));
-        Ui("MapText", modeGUI.transform, typeof(Text));
+        GameObject modeGUI = ModeGui(canvas);
         GameObject endGameGUI = Ui("EndGameGUI", canvas);
         Ui("ResultsText", endGameGUI.transform, typeof(Text));
         GameObject trickGUI = Ui("TrickGUI", canvas);
@@ -231,10 +238,7 @@ public static class Scenes
         Ui("TrickText", trickGUI.transform, typeof(Text));
         GameObject challengeGUI = Ui("ChallengeGUI", canvas);
         Ui("ChallengeText", challengeGUI.transform, typeof(Text));
-        GameObject modeGUI = Ui("ModeGUI", canvas);
-        Ui("MapText", modeGUI.transform, typeof(Text));
-        Ui("FreestyleScoreText", Ui("FreestylePlayButton", modeGUI.transform).transform, typeof(Text));
-        Ui("LineText", Ui("LineMode", modeGUI.transform).transform, typeof(Text));
+        GameObject modeGUI = ModeGui(canvas);
         GameObject lineGUI = Ui("LineGUI", canvas);
         Ui("ButtonPanel", lineGUI.transform);
 

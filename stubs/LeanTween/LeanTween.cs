@@ -14,11 +14,11 @@ public enum LeanTweenType
 
 public class LTDescr
 {
-    internal enum Kind { Call, Move, MoveLocal, MoveSpline, MoveLocalAxis, RotateLocal, RotateAround, Alpha, AlphaText }
+    internal enum Kind { Call, Move, MoveLocal, MoveSpline, MoveLocalAxis, RotateLocal, RotateAround, Alpha }
 
     internal Kind kind;
     internal GameObject go;            // null for delayed calls
-    internal Component target;         // the Image or Text of an alpha tween
+    internal Graphic target;           // the Image or Text of an alpha tween
     internal int index;                // 0, 1, 2 = x, y, z for moveLocalX/Y/Z
     internal Vector3 from, to, axis;   // one-number tweens (moveLocalX/Y/Z, alpha) keep their values in x
     internal Quaternion fromRotation;
@@ -95,13 +95,7 @@ public class LTDescr
             case Kind.Alpha:
                 if (target != null)
                 {
-                    from.x = ((Image)target).color.a;
-                }
-                break;
-            case Kind.AlphaText:
-                if (target != null)
-                {
-                    from.x = ((Text)target).color.a;
+                    from.x = target.color.a;
                 }
                 break;
         }
@@ -162,19 +156,9 @@ public class LTDescr
             case Kind.Alpha:
                 if (target != null)
                 {
-                    Image image = (Image)target;
-                    Color c = image.color;
+                    Color c = target.color;
                     c.a = L(from.x, to.x, r);
-                    image.color = c;
-                }
-                break;
-            case Kind.AlphaText:
-                if (target != null)
-                {
-                    Text text = (Text)target;
-                    Color c = text.color;
-                    c.a = L(from.x, to.x, r);
-                    text.color = c;
+                    target.color = c;
                 }
                 break;
         }
@@ -278,7 +262,7 @@ public class LeanTween
 
     public static LTDescr alphaText(RectTransform rt, float to, float time)
     {
-        LTDescr t = Add(rt.gameObject, LTDescr.Kind.AlphaText, time);
+        LTDescr t = Add(rt.gameObject, LTDescr.Kind.Alpha, time);
         t.target = rt.GetComponent<Text>();
         t.to.x = to;
         return t;
