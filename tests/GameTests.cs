@@ -1,5 +1,6 @@
 // The game scene's jobs (JOBS.md G1..G13, AdsControl), each started as the host starts it: the example's
 // Scenes.Game(), Engine.Step, the input stand-ins and the scripts' public methods; then the rules they rest on.
+#pragma warning disable CS0618 // Transform.FindChild, as the scripts use it
 using System;
 using System.Globalization;
 using System.IO;
@@ -215,10 +216,10 @@ public class GameTests
         Engine.Step(10);
         Assert.True(Vector3.Angle(pc.transform.position - from, Vector3.forward) < 0.5f);
 
-        float yaw = pc.transform.eulerAngles.y;
+        float yaw = pc.transform.rotation.eulerAngles.y;
         Stick(1, 1);
         Engine.Step(25);
-        Assert.Equal(90f, Mathf.DeltaAngle(yaw, pc.transform.eulerAngles.y), 0);
+        Assert.Equal(90f, Mathf.DeltaAngle(yaw, pc.transform.rotation.eulerAngles.y), 0);
         Stick(0, 1);
         from = pc.transform.position;
         Engine.Step(10);
@@ -296,7 +297,7 @@ public class GameTests
         Engine.Step(10);
         float drift = pc.balancingDirection;
         Assert.True(Mathf.Abs(drift) > 5);
-        Stick(-Mathf.Sign(drift), 0);
+        Stick(drift > 0 ? -1 : 1, 0);
         Engine.Step(5);
         Assert.True(Mathf.Abs(pc.balancingDirection) < Mathf.Abs(drift) - 2);
         Stick(0, 0);

@@ -12,17 +12,7 @@ public class LTSpline
     // The curve runs through pts[1..n-2]; pts[0] and pts[n-1] only shape its ends.
     public LTSpline(Vector3[] pts)
     {
-        Vector3[] p = pts;
-        while (p.Length < 4)
-        {
-            // Fewer than four points: repeat the ends so the curve still runs through them all.
-            Vector3[] padded = new Vector3[p.Length + 2];
-            padded[0] = p[0];
-            p.CopyTo(padded, 1);
-            padded[padded.Length - 1] = p[p.Length - 1];
-            p = padded;
-        }
-        this.pts = (Vector3[])p.Clone();
+        this.pts = (Vector3[])pts.Clone();
         samples = new Vector3[(this.pts.Length - 3) * Samples + 1];
         lengths = new float[samples.Length];
         double total = 0;

@@ -358,11 +358,6 @@ public class LeanTween
                 }
                 continue;
             }
-            if (t.time <= 0f)
-            {
-                t.Apply(1f);   // endless loop of no length
-                continue;
-            }
             double legs = Math.Max(run, 0) / t.time;
             double leg = Math.Floor(legs);
             float p = (float)(legs - leg);

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
-
         public static float Range(float min, float max)
         {
             return min + (max - min) * (float)rng.NextDouble();
@@ -14,9 +12,7 @@ namespace UnityEngine
 
         public static int Range(int min, int max)
         {
-            if (min == max) return min;
-            if (min < max) return rng.Next(min, max);
-            return rng.Next(max + 1, min + 1);
+            return rng.Next(min, max);
         }
     }
 }
