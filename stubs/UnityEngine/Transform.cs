@@ -34,7 +34,6 @@ namespace UnityEngine
                 position = p;
                 rotation = r;
             }
-            if (gameObject.activeInHierarchy) Engine.Awaken(gameObject);
         }
 
         public Vector3 position
