@@ -81,6 +81,8 @@ public static class Scenes
         Box("Board", rider.transform, Vector3.zero, new Vector3(0.4f, 0.2f, 1));
         GameObject audio = Make("Audio", rider.transform);
         foreach (string sound in new[] { "Roll", "Grind", "Land", "Jump", "Crash", "Cheer" }) Make(sound, audio.transform, typeof(AudioSource));
+        // Roll is a looping sound that plays from the start; the scripts set only its volume and pitch.
+        audio.transform.GetChild(0).GetComponent<AudioSource>().Play();
         leftShoe = Limb("LeftShoe", rider.transform, new Vector3(-0.1f, 0.15f, 0), 3);
         rightShoe = Limb("RightShoe", rider.transform, new Vector3(0.1f, 0.15f, -0.2f), 3);
         Rider = rider;

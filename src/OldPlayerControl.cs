@@ -687,6 +687,7 @@ public class OldPlayerControl : MonoBehaviour {
 			}
 		}
 		grindTime = 0f;
+		grindSpeed = 0f;
 	}
 
 	void ShoeJumps(){

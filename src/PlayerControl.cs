@@ -250,7 +250,7 @@ public class PlayerControl : MonoBehaviour
             // Volume grows 0.1 per second of air time, capped at 1 after 10 s.
             PlaySound("Land", false, Mathf.Min(0.1f * airTime, 1), 1);
 
-            if (pa.trickTime <= 0 && !balancing)
+            if (pa.trickTime <= 0 && !balancing && !crashed)
             {
                 pa.ResetAnim();
             }

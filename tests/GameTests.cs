@@ -201,6 +201,7 @@ public class GameTests
     {
         Play();
         AudioSource roll = pc.transform.FindChild("Audio/Roll").GetComponent<AudioSource>();
+        Assert.True(roll.isPlaying);
         Stick(0, 1);
         Engine.Step(1);
         Assert.Equal(pc.maxSpeed / 2, pc.targetSpeed, 1);
@@ -304,6 +305,9 @@ public class GameTests
         Assert.True(StepUntil(() => pc.crashed, 200));
         Assert.True(Mathf.Abs(pc.balancingDirection) > 100 && pc.transform.position.z < 32);
         Assert.True(pc.transform.FindChild("Audio/Crash").GetComponent<AudioSource>().isPlaying);
+        // landed off the rail by now, the limbs still loose
+        Engine.Step(30);
+        Assert.True(pc.grounded);
         foreach (GameObject limb in new[] { pa.leftShoe, pa.rightShoe, pa.leftHand, pa.rightHand })
         {
             Assert.Null(limb.transform.parent);
@@ -312,7 +316,7 @@ public class GameTests
         }
         CrossPlatformInputManager.SetButtonUp("Grind");
         Stick(0, 1);
-        Engine.Step(145);
+        Engine.Step(115);
         Assert.True(pc.crashed);
         Assert.Equal(0f, pc.speed);
         Engine.Step(10);

@@ -352,6 +352,12 @@ public class OldTests
         GrindTheRail(34, 1);
         Assert.Equal(new[] { 0, 0, 1 }, new[] { "FeebleGrind", "SmithGrind", "BoardSlide" }.Select(PlayerPrefs.GetInt));
         Assert.InRange(PlayerPrefs.GetFloat("BoardSlideTime"), 0.5f, 1.2f);
+        // riding on after the grind, and a hop, score no other
+        Swipe(200, 600, 200, 400, 2);
+        Engine.Step(60);
+        Tap(640, 100);
+        Engine.Step(40);
+        Assert.Equal(new[] { 0, 0, 1 }, new[] { "FeebleGrind", "SmithGrind", "BoardSlide" }.Select(PlayerPrefs.GetInt));
     }
 
     [Fact]
