@@ -1,6 +1,5 @@
 // The game scene's jobs (JOBS.md G1..G13, AdsControl), each started as the host starts it: the example's
 // Scenes.Game(), Engine.Step, the input stand-ins and the scripts' public methods; then the rules they rest on.
-#pragma warning disable CS0618 // Transform.FindChild, as the scripts use it
 using System;
 using System.Globalization;
 using System.IO;

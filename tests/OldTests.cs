@@ -1,6 +1,5 @@
 // The old scene's jobs (JOBS.md O1..O13), each started as the host starts it: Scenes.Old(), frames,
 // touches and the scripts' public methods; then the rules and branches those jobs rest on.
-#pragma warning disable CS0618 // Transform.FindChild, as the scripts use it
 using System.Globalization;
 using System.IO;
 using System.Linq;

@@ -8,8 +8,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return gameObjectValue; } }
         public Transform transform { get { return gameObjectValue.transform; } }
-        public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
-        public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
+        public override string name { get { return gameObjectValue.name; } }
+        public string tag { get { return gameObjectValue.tag; } }
 
         public T GetComponent<T>()
         {

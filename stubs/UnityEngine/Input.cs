@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's touch input and Screen: one finger, fed by the host through Press, Drag and Release.
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {

@@ -16,7 +16,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static int targetFrameRate { get; set; }
+        public static int targetFrameRate { set { } }
     }
 
     public class AudioSource : Behaviour
@@ -42,7 +42,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
+        public Rendering.ShadowCastingMode shadowCastingMode { set { } }
     }
 
     public class MeshRenderer : Renderer
@@ -55,7 +55,6 @@ namespace UnityEngine
 
         public int positionCount
         {
-            get { return points.Length; }
             set { System.Array.Resize(ref points, value); }
         }
 

@@ -30,11 +30,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override bool Equals(object other)
         {
             return ReferenceEquals(this, other) || (other == null && destroyed);

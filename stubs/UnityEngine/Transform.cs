@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Transform and RectTransform: the hierarchy and the local and world poses (scale is stored only).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -70,17 +69,14 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
         }
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
+            localRotation = localRotation * Quaternion.Euler(eulers);
         }
 
-        [Obsolete("FindChild has been deprecated. Use Find instead (UnityUpgradable) -> Find([mscorlib] System.String)", false)]
         public Transform FindChild(string path)
         {
             Transform t = this;

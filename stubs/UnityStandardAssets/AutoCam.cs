@@ -5,7 +5,7 @@ namespace UnityStandardAssets.Cameras
 {
     public class AutoCam : MonoBehaviour
     {
-        public enum UpdateType { FixedUpdate, LateUpdate, ManualUpdate }
+        public enum UpdateType { FixedUpdate, LateUpdate }
 
         public UpdateType m_UpdateType;
         public float m_TurnSpeed = 1f;
