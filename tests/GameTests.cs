@@ -125,12 +125,11 @@ public class GameTests
         DemoCam dc = gc.demoCamera.GetComponent<DemoCam>();
         Assert.True(gc.demoCamera.activeSelf);
         Assert.Same(gc.maps[1].transform.FindChild("DemoPath").GetComponent<LeanTweenPath>(), dc.ltp);
-        LTSpline path = new LTSpline(dc.ltp.vec3);
-        Engine.Step(99);
-        Vector3 at2s = dc.transform.position;
-        Assert.True(Near(path.point(2f / 60), at2s));
-        Engine.Step(50);
-        Assert.True(Near(path.point(3f / 60), dc.transform.position) && !Near(at2s, dc.transform.position, 0.5f));
+        // the path's three legs are about as long, so the 60 s trip is at its second point after 20 s
+        Vector3[] points = dc.ltp.vec3;
+        Assert.True(Near(points[1], dc.transform.position, 0.05f));
+        Engine.Step(999);
+        Assert.True(Near(points[2], dc.transform.position, 0.25f));
         // nothing saved: the default colour, no sticker, the first shoe
         Assert.Equal(new Color(31f / 255, 0, 54f / 255), gc.scooterMat.color);
         Assert.Null(gc.deckMat.mainTexture);

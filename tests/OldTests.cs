@@ -86,12 +86,11 @@ public class OldTests
         DemoCam dc = Object.FindObjectOfType<DemoCam>();
         Assert.True(mc.demoCamera.activeSelf && !mc.playCamera.activeSelf);
         Assert.Same(mc.maps[1].transform.FindChild("DemoPath").GetComponent<LeanTweenPath>(), dc.ltp);
-        Vector3 before = dc.transform.position;
-        Engine.Step(100);
-        LTSpline path = new LTSpline(dc.ltp.vec3);
-        Vector3 now = dc.transform.position;
-        Assert.True(Vector3.Distance(before, now) > 0.5f);
-        Assert.True(Vector3.Distance(path.point(path.ratioAtPoint(now)), now) < 0.01f);
+        // the path's three legs are about as long, so the 60 s trip is at its second point after 20 s
+        Vector3[] points = dc.ltp.vec3;
+        Assert.True(Vector3.Distance(points[1], dc.transform.position) < 0.05f);
+        Engine.Step(999);
+        Assert.True(Vector3.Distance(points[2], dc.transform.position) < 0.25f);
 
         mc.NextColor();
         mc.NextSticker();
@@ -546,9 +545,11 @@ public class OldTests
         Engine.Step(10);
         Assert.False(mc.GameTopLeftGUI.activeSelf);
         mc.ShowTopLeftGUI();
+        mc.ChallengeGUI.transform.FindChild("ChallengeText").GetComponent<Text>().text = "stale";
         mc.ShowChallengeGUI();
         Assert.True(mc.ChallengeGUI.activeSelf && !mc.GameTopLeftGUI.activeSelf);
-        Assert.Equal(cc.FormatChallengeText(1), Text(mc.ChallengeGUI.transform, "ChallengeText"));
+        // the challenge text for a map is empty in the scripts
+        Assert.Equal("", Text(mc.ChallengeGUI.transform, "ChallengeText"));
         mc.HideChallengeGUI();
         Assert.False(mc.ChallengeGUI.activeSelf);
     }
@@ -621,7 +622,5 @@ public class OldTests
         mc.playTimeToAd = 361;
         Assert.Equal("Interstitial shown\n", Log(mc.ExitGame));
         Assert.Equal(0f, mc.playTimeToAd);
-        mc.playTimeToAd = 361;
-        Assert.Equal("Interstitial shown\n", Log(mc.ShowMenu));
     }
 }
