@@ -81,14 +81,14 @@ public class GameControl : MonoBehaviour
 			colors.Add(new Color(Random.Range(0f, 255f) / (float)255, Random.Range(0f, 255f) / (float)255, Random.Range(0f, 255f) / (float)255));
 		}
 
-		// The stored sticker is one step ahead of the index NextSticker will produce; the -1 here
-		// is undone by its ++. A stored 0 skips restoring and keeps the scene's default.
 		if (PlayerPrefs.GetInt("ShoeInt") != 0)
 		{
 			// Each NextShoe hides the shown shoe and shows the next, so stepping from the scene's
 			// first shoe up to the stored index leaves only that one visible.
 			for (int i = PlayerPrefs.GetInt("ShoeInt"); i > 0; i--) NextShoe();
         }
+		// The stored sticker is one step ahead of the index NextSticker will produce; the -1 here
+		// is undone by its ++. A stored 0 skips restoring and keeps the scene's default.
 		if (PlayerPrefs.GetInt("StickerInt") != 0)
 		{
 			StickerInt = PlayerPrefs.GetInt("StickerInt") - 1;

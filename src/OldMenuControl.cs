@@ -87,14 +87,16 @@ public class OldMenuControl : MonoBehaviour {
 			// NextShoe hides the shown shoe and shows the next, so stepping from child 0, which the
 			// setup shows, up to the saved index leaves only that shoe shown, and re-saves it. A
 			// stored 0 skips this block.
-			for (int i = PlayerPrefs.GetInt("ShoeInt"); i > 0; i--) NextShoe();
+			for(int i = PlayerPrefs.GetInt("ShoeInt"); i > 0; i--)
+			{
+				NextShoe();
+			}
 		}
 		//sticker int
 		if (PlayerPrefs.GetInt("StickerInt")!=0)
 		{
 			// The saved index is stepped back by one, so NextSticker sets the deck texture and
-			// re-saves the index. A stored 0 leaves the material's current
-			// texture unchanged.
+			// re-saves the index. A stored 0 leaves the material's current texture unchanged.
 			StickerInt = PlayerPrefs.GetInt("StickerInt")-1;
 			NextSticker();
 		}
