@@ -12,8 +12,7 @@ public static class Scenes
 
     static GameObject Make(string name, Transform parent, Vector3 localPosition, params Type[] components)
     {
-        GameObject go = new GameObject(name);
-        if (Array.IndexOf(components, typeof(RectTransform)) >= 0) go = new GameObject(name, typeof(RectTransform));
+        GameObject go = Array.IndexOf(components, typeof(RectTransform)) >= 0 ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
         if (parent != null) go.transform.parent = parent;
         go.transform.localPosition = localPosition;
         go.transform.localRotation = Quaternion.identity;
