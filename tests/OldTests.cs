@@ -280,6 +280,10 @@ public class OldTests
         Input.Drag(new Vector2(960, 300));
         Engine.Step(1);
         Assert.Equal(17.5f, pc.frontWheel.steerAngle, 3);
+        // the rider turns right and goes where it faces
+        Engine.Step(30);
+        Assert.InRange(pc.transform.rotation.eulerAngles.y, 10f, 30f);
+        Assert.True(Vector3.Angle(pc.rb.velocity, pc.transform.forward) < 10);
         Input.Drag(new Vector2(320, 300));
         Engine.Step(1);
         Assert.Equal(-17.5f, pc.frontWheel.steerAngle, 3);
@@ -294,6 +298,10 @@ public class OldTests
         Engine.Step(1);
         Assert.Equal(50000f, pc.frontWheel.brakeTorque);
         Assert.Equal(50000f, pc.backWheel.brakeTorque);
+        // the brake stops the rider, leaning it onto its front wheel but upright
+        Engine.Step(45);
+        Assert.True(pc.rb.velocity.magnitude < 0.1f);
+        Assert.True(Vector3.Angle(pc.transform.up, Vector3.up) < 25);
         Input.Release();
         Engine.Step(2);
         Assert.Equal(0f, pc.frontWheel.brakeTorque);
@@ -318,6 +326,10 @@ public class OldTests
         Assert.InRange(PlayerPrefs.GetFloat("AirTime"), 1.15f, 1.25f);
         Assert.Equal(172, cc.freestyleScore);
         Assert.Equal(4, cc.freestyleStuntCount);
+        // landed, the spin stops
+        float yaw = pc.transform.rotation.eulerAngles.y;
+        Engine.Step(10);
+        Assert.Equal(yaw, pc.transform.rotation.eulerAngles.y, 1);
     }
 
     // Rides at the rail, hops at it, touches the front of the deck a given number of frames after
@@ -363,21 +375,17 @@ public class OldTests
     {
         Start();
         Play();
+        // a jump, then one swipe up on the bars in the air
+        Swipe(640, 100, 640, 300);
+        Engine.Step(3);
+        Swipe(640, 450, 640, 650);
+        Engine.Step(60);
+        Assert.EndsWith("360 Flip - 100 pts\n", Combo);
+        Assert.Equal(1, PlayerPrefs.GetInt("Flip360"));
         Swipe(640, 500, 840, 500);
         Engine.Step(50);
         Assert.EndsWith("Bunny Hop - 10 pts\nBar Spin - 50 pts\n", Combo);
         Assert.Equal(1, PlayerPrefs.GetInt("BarSpin"));
-        // The stand-in turns a torque by mass alone, far less than Unity's inertia does, so the flip's
-        // turn is given before the swipe up on the bars.
-        Input.Press(new Vector2(640, 500));
-        Engine.Step(1);
-        Input.Drag(new Vector2(640, 700));
-        Engine.Step(1);
-        pc.rb.angularVelocity = pc.transform.right * 6.2f;
-        Input.Release();
-        Engine.Step(60);
-        Assert.Contains("360 Flip - 100 pts", Combo);
-        Assert.Equal(1, PlayerPrefs.GetInt("Flip360"));
     }
 
     [Fact]
@@ -424,14 +432,17 @@ public class OldTests
         mc.RegisterTrick(OldTrick.Manual, 3f);
         Assert.Equal(3f, PlayerPrefs.GetFloat("ManualTime"));
         Assert.Equal(10 + 39 + 10 + 30 + 60, cc.freestyleScore);
-        // No touch tips the nose down here (the stand-in's brake lean tumbles), so the pose is set.
+        // the brake's lean tips the nose onto the front wheel
         Engine.Step(60);
-        pc.transform.rotation = Quaternion.Euler(15, 0, 0);
+        Swipe(200, 600, 200, 400, 2);
+        Input.Press(new Vector2(200, 100));
+        Engine.Step(40);
+        Input.Release();
         Engine.Step(60);
         Assert.True(pc.frontWheel.isGrounded && !pc.backWheel.isGrounded);
         Tap(640, 100);
         Engine.Step(1);
-        Assert.EndsWith("Hang 5 1.2s - 25 pts\n", Combo);
+        Assert.EndsWith("Hang 5 1.3s - 26 pts\n", Combo);
         Assert.Equal(1, PlayerPrefs.GetInt("Hang5"));
     }
 

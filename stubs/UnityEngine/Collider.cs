@@ -1,4 +1,7 @@
-// Plain stand-in for Unity's physics colliders: boxes for contacts and rays, and a wheel that only probes the ground.
+// Plain stand-in for Unity's physics colliders: boxes for contacts and rays, and wheels that probe the ground and grip it.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Collider : Component
@@ -23,20 +26,20 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
-        // World axis-aligned bounds of the box's 8 corners.
-        internal void GetBounds(out Vector3 min, out Vector3 max)
+        // Bounds of the box's 8 corners in the frame's local space, or on the world axes when frame is null.
+        internal void GetBounds(Transform frame, out Vector3 min, out Vector3 max)
         {
             Transform t = transform;
             Vector3 h = size * 0.5f;
-            min = max = t.TransformPoint(center - h);
-            for (int i = 1; i < 8; i++)
+            min = max = Vector3.zero;
+            for (int i = 0; i < 8; i++)
             {
-                Vector3 corner = t.TransformPoint(center + new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z));
-                min = Vector3.Min(min, corner);
-                max = Vector3.Max(max, corner);
+                Vector3 corner = t.TransformPoint(new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z));
+                if (frame != null) corner = frame.InverseTransformPoint(corner);
+                min = i == 0 ? corner : Vector3.Min(min, corner);
+                max = i == 0 ? corner : Vector3.Max(max, corner);
             }
         }
     }
@@ -68,6 +71,33 @@ namespace UnityEngine
                 if (rb == null || !isGrounded) return 0f;
                 return Vector3.Dot(rb.velocity, rb.transform.forward) / (2f * Mathf.PI * radius) * 60f;
             }
+        }
+
+        // One physics step of a body's grounded wheels. Each heads along the body's forward turned by steerAngle about
+        // its up: the velocity sideways to the wheels' headings goes, the turn about the up axis is the forward speed
+        // x tan(steerAngle) / the distance between the body's two wheels, the brakes slow the rolling speed by
+        // brakeTorque / radius / mass per s² (at most 9.81) and the motors push by motorTorque / radius along the heading.
+        internal static void Grip(Rigidbody rb, float dt)
+        {
+            List<WheelCollider> wheels = new List<WheelCollider>(FindObjectsOfType<WheelCollider>()).FindAll(w => ReferenceEquals(w.body, rb));
+            List<WheelCollider> grounded = wheels.FindAll(w => w.isGrounded);
+            if (grounded.Count == 0) return;
+            Transform t = rb.transform;
+            Vector3 up = t.up, side = Vector3.zero;
+            float speed = Vector3.Dot(rb.velocity, t.forward), yaw = 0f, brake = 0f;
+            foreach (WheelCollider w in grounded)
+            {
+                Vector3 heading = Quaternion.AngleAxis(w.steerAngle, up) * t.forward;
+                side += Vector3.Cross(up, heading);
+                yaw += speed * (float)Math.Tan(w.steerAngle * Math.PI / 180) / Vector3.Distance(wheels[0].transform.position, wheels[1].transform.position);
+                brake += w.brakeTorque / w.radius / rb.mass;
+                rb.velocity += heading * (w.motorTorque / w.radius / rb.mass * dt);
+            }
+            side = side.normalized;
+            rb.velocity -= side * Vector3.Dot(rb.velocity, side);
+            Vector3 rolling = rb.velocity - up * Vector3.Dot(rb.velocity, up);
+            rb.velocity -= rolling.normalized * Mathf.Min(rolling.magnitude, Mathf.Min(brake, 9.81f) * dt);
+            rb.angularVelocity += up * (yaw - Vector3.Dot(rb.angularVelocity, up));
         }
     }
 }

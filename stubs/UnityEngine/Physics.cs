@@ -1,4 +1,5 @@
-// Plain stand-in for Unity's physics: bodies integrate, boxes touch and push out, collision/trigger messages, raycasts.
+// Plain stand-in for Unity's physics: bodies integrate, boxes touch and push out (a static box in its own frame, so
+// it may be rotated), collision/trigger messages, raycasts.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -21,25 +22,11 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
     }
 
     public static class Physics
     {
         const float Touch = 0.01f;
-
-        // A box collider with its owning body and world bounds, taken once a step and after push-outs.
-        class Box
-        {
-            public BoxCollider collider;
-            public Rigidbody body;
-            public Vector3 min, max;
-
-            public void Refresh()
-            {
-                collider.GetBounds(out min, out max);
-            }
-        }
 
         class Contact
         {
@@ -77,15 +64,7 @@ namespace UnityEngine
             Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
             foreach (Rigidbody rb in bodies) rb.Integrate(dt);
 
-            List<Box> boxes = new List<Box>();
-            foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
-            {
-                if (!c.enabled) continue;
-                Box box = new Box { collider = c, body = c.body };
-                box.Refresh();
-                boxes.Add(box);
-            }
-
+            List<BoxCollider> boxes = new List<BoxCollider>(Object.FindObjectsOfType<BoxCollider>()).FindAll(c => c.enabled);
             Dictionary<(Collider, Collider), Contact> seen = new Dictionary<(Collider, Collider), Contact>(comparer);
             HashSet<(Collider, Collider)> seenTriggers = new HashSet<(Collider, Collider)>(comparer);
             List<(GameObject, string, object)> messages = new List<(GameObject, string, object)>();
@@ -94,36 +73,42 @@ namespace UnityEngine
             {
                 if (rb.isKinematic) continue;
                 Vector3 impact = rb.velocity;
-                List<Box> own = boxes.FindAll(b => ReferenceEquals(b.body, rb));
-                foreach (Box a in own)
+                List<BoxCollider> own = boxes.FindAll(b => ReferenceEquals(b.body, rb));
+                foreach (BoxCollider a in own)
                 {
-                    foreach (Box b in boxes)
+                    foreach (BoxCollider b in boxes)
                     {
-                        if (ReferenceEquals(b.body, rb) || !Touching(a, b)) continue;
-                        if (a.collider.isTrigger || b.collider.isTrigger)
+                        if (ReferenceEquals(b.body, rb)) continue;
+                        // A pair with a static box is worked in that box's frame, where it spans ±size/2 and the
+                        // body's box is the bounds of its corners; a pair of bodies' boxes on the world axes.
+                        Transform frame = b.body == null ? b.transform : null;
+                        Vector3 amin, amax, bmin, bmax;
+                        a.GetBounds(frame, out amin, out amax);
+                        if (frame != null) bmin = -(bmax = b.size * 0.5f);
+                        else b.GetBounds(null, out bmin, out bmax);
+                        if (!Touching(amin, amax, bmin, bmax)) continue;
+                        if (a.isTrigger || b.isTrigger)
                         {
-                            var key = (a.collider, b.collider);
+                            var key = (a as Collider, b as Collider);
                             if (!seenTriggers.Contains(key) && !triggers.Contains(key))
                             {
-                                messages.Add((Receiver(a), "OnTriggerEnter", b.collider));
-                                messages.Add((Receiver(b), "OnTriggerEnter", a.collider));
+                                messages.Add((Receiver(a), "OnTriggerEnter", b));
+                                messages.Add((Receiver(b), "OnTriggerEnter", a));
                             }
                             seenTriggers.Add(key);
-                            seenTriggers.Add((b.collider, a.collider));
+                            seenTriggers.Add((b, a));
                             continue;
                         }
-                        Vector3 point = (Vector3.Max(a.min, b.min) + Vector3.Min(a.max, b.max)) * 0.5f;
+                        Vector3 point = (Vector3.Max(amin, bmin) + Vector3.Min(amax, bmax)) * 0.5f;
                         Vector3 other = b.body != null ? b.body.velocity : Vector3.zero;
-                        Record(seen, messages, a.collider, b.collider, rb.gameObject, impact - other, point);
-                        if (b.body == null)
+                        if (frame == null)
                         {
-                            PushOut(rb, a, b);
-                            foreach (Box o in own) o.Refresh();
+                            Record(seen, messages, a, b, rb.gameObject, impact - other, point);
+                            if (b.body.isKinematic) Record(seen, messages, b, a, b.body.gameObject, other - impact, point);
+                            continue;
                         }
-                        else if (b.body.isKinematic)
-                        {
-                            Record(seen, messages, b.collider, a.collider, b.body.gameObject, other - impact, point);
-                        }
+                        Record(seen, messages, a, b, rb.gameObject, impact, frame.TransformPoint(point));
+                        PushOut(rb, frame, amin, amax, bmin, bmax);
                     }
                 }
             }
@@ -144,9 +129,9 @@ namespace UnityEngine
         }
 
         // The object told of a trigger pair: the trigger's own object, or the body's object for a body's collider.
-        static GameObject Receiver(Box box)
+        static GameObject Receiver(Collider c)
         {
-            return box.collider.isTrigger || box.body == null ? box.collider.gameObject : box.body.gameObject;
+            return c.isTrigger || c.body == null ? c.gameObject : c.body.gameObject;
         }
 
         static void Record(Dictionary<(Collider, Collider), Contact> seen, List<(GameObject, string, object)> messages,
@@ -164,37 +149,39 @@ namespace UnityEngine
             messages.Add((receiver, contacts.ContainsKey(key) ? "OnCollisionStay" : "OnCollisionEnter", collision));
         }
 
-        static bool Touching(Box a, Box b)
+        static bool Touching(Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
         {
             for (int i = 0; i < 3; i++)
             {
-                if (a.min[i] > b.max[i] + Touch || b.min[i] > a.max[i] + Touch) return false;
+                if (amin[i] > bmax[i] + Touch || bmin[i] > amax[i] + Touch) return false;
             }
             return true;
         }
 
-        // Moves the body out of the static box along the axis of least overlap (the shorter way out
-        // along each axis, so a thin box deep inside a wide one leaves by the near face) and stops its motion into it.
-        static void PushOut(Rigidbody rb, Box a, Box b)
+        // Moves the body out of the static box, worked in the box's frame, along the axis of least overlap (the
+        // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face), stops its
+        // motion into it, and stops its turning about the axes that lie in that face, so a landed body settles.
+        static void PushOut(Rigidbody rb, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
         {
             int axis = 0;
             float least = float.PositiveInfinity;
             for (int i = 0; i < 3; i++)
             {
-                float overlap = Mathf.Min(b.max[i] - a.min[i], a.max[i] - b.min[i]);
+                float overlap = Mathf.Min(bmax[i] - amin[i], amax[i] - bmin[i]);
                 if (overlap < least)
                 {
                     least = overlap;
                     axis = i;
                 }
             }
-            float up = b.max[axis] - a.min[axis], down = a.max[axis] - b.min[axis];
+            float up = bmax[axis] - amin[axis], down = amax[axis] - bmin[axis];
             float sign = up <= down ? 1f : -1f;
             float distance = Mathf.Max(Mathf.Min(up, down), 0f);
-            Vector3 dir = new Vector3(axis == 0 ? sign : 0f, axis == 1 ? sign : 0f, axis == 2 ? sign : 0f);
+            Vector3 dir = frame.rotation * new Vector3(axis == 0 ? sign : 0f, axis == 1 ? sign : 0f, axis == 2 ? sign : 0f);
             if (distance > 0f) rb.transform.position += dir * distance;
             float into = Vector3.Dot(rb.velocity, dir);
             if (into < 0f) rb.velocity -= dir * into;
+            rb.angularVelocity = dir * Vector3.Dot(rb.angularVelocity, dir);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -202,18 +189,18 @@ namespace UnityEngine
             return Raycast(ray, out hitInfo, maxDistance, null);
         }
 
-        // Nearest enabled non-trigger box along the ray, skipping those of the given body.
+        // Nearest enabled non-trigger box along the ray, worked in each box's own frame, skipping those of the given body.
         internal static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, Rigidbody skip)
         {
             hitInfo = default(RaycastHit);
-            Vector3 o = ray.origin, d = ray.direction;
-            if (d.sqrMagnitude < 1e-12f) return false;
+            if (ray.direction.sqrMagnitude < 1e-12f) return false;
             bool found = false;
             foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider>())
             {
                 if (!c.enabled || c.isTrigger || (skip != null && ReferenceEquals(c.body, skip))) continue;
-                Vector3 min, max;
-                c.GetBounds(out min, out max);
+                Transform frame = c.transform;
+                Vector3 o = frame.InverseTransformPoint(ray.origin), d = Quaternion.Inverse(frame.rotation) * ray.direction;
+                Vector3 max = c.size * 0.5f, min = -max;
                 float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
                 int axis = -1;
                 bool miss = false;
@@ -243,10 +230,9 @@ namespace UnityEngine
                 float n = d[axis] > 0f ? -1f : 1f;
                 hitInfo = new RaycastHit
                 {
-                    point = o + d * tmin,
-                    normal = new Vector3(axis == 0 ? n : 0f, axis == 1 ? n : 0f, axis == 2 ? n : 0f),
-                    distance = tmin,
-                    collider = c
+                    point = ray.origin + ray.direction * tmin,
+                    normal = frame.rotation * new Vector3(axis == 0 ? n : 0f, axis == 1 ? n : 0f, axis == 2 ? n : 0f),
+                    distance = tmin
                 };
                 found = true;
             }

@@ -1,4 +1,5 @@
-// Plain stand-in for Unity's physics body: forces, torques and gravity integrated into the transform each physics step.
+// Plain stand-in for Unity's physics body: forces, torques (through the inertia of its boxes) and gravity, and the
+// grip of its grounded wheels, integrated into the transform each physics step.
 using System;
 
 namespace UnityEngine
@@ -16,7 +17,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1f;
-        public bool useGravity = true;
         public bool isKinematic;
         public Vector3 velocity;
         public Vector3 angularVelocity;
@@ -26,11 +26,10 @@ namespace UnityEngine
 
         public bool freezeRotation
         {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
             set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
         }
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Vector3 position { get { return transform.position; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         public void MovePosition(Vector3 position)
@@ -59,14 +58,20 @@ namespace UnityEngine
             angularVelocity = Vector3.zero;
         }
 
-        // One physics step: forces and gravity into velocity, torque into angular velocity, both into the pose.
+        // One physics step: forces and gravity into velocity, torque into angular velocity through the inertia per
+        // local axis, both into the pose, then the grip of the wheels still on the ground.
         internal void Integrate(float dt)
         {
             Vector3 f = force, t = torque;
             force = torque = Vector3.zero;
             if (isKinematic) return;
-            velocity += (f / mass + (useGravity ? new Vector3(0f, -9.81f, 0f) : Vector3.zero)) * dt;
-            angularVelocity += t / mass * dt;
+            velocity += (f / mass + new Vector3(0f, -9.81f, 0f)) * dt;
+            if (t.sqrMagnitude > 0f)
+            {
+                Quaternion r = transform.rotation;
+                Vector3 local = Quaternion.Inverse(r) * t, inertia = Inertia();
+                angularVelocity += r * new Vector3(local.x / inertia.x, local.y / inertia.y, local.z / inertia.z) * dt;
+            }
             RigidbodyConstraints c = constraints;
             angularVelocity = new Vector3((c & RigidbodyConstraints.FreezeRotationX) != 0 ? 0f : angularVelocity.x,
                 (c & RigidbodyConstraints.FreezeRotationY) != 0 ? 0f : angularVelocity.y,
@@ -76,6 +81,26 @@ namespace UnityEngine
             tr.position += velocity * dt;
             float w = angularVelocity.magnitude;
             if (w > 1e-6f) tr.rotation = (Quaternion.AngleAxis(w * dt * 180f / Mathf.PI, angularVelocity) * tr.rotation).normalized;
+            WheelCollider.Grip(this, dt);
+        }
+
+        // The inertia per local axis of a solid box of the body's mass as large as the bounds of its own boxes in its
+        // local frame: for a x b x c, m(b² + c²)/12, m(a² + c²)/12, m(a² + b²)/12.
+        Vector3 Inertia()
+        {
+            Vector3 min = Vector3.zero, max = Vector3.zero;
+            bool first = true;
+            foreach (BoxCollider c in FindObjectsOfType<BoxCollider>())
+            {
+                if (!ReferenceEquals(c.body, this)) continue;
+                Vector3 lo, hi;
+                c.GetBounds(transform, out lo, out hi);
+                min = first ? lo : Vector3.Min(min, lo);
+                max = first ? hi : Vector3.Max(max, hi);
+                first = false;
+            }
+            Vector3 s = max - min;
+            return new Vector3(s.y * s.y + s.z * s.z, s.x * s.x + s.z * s.z, s.x * s.x + s.y * s.y) * (mass / 12f);
         }
     }
 }
