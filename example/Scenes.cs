@@ -50,9 +50,9 @@ public static class Scenes
         return path;
     }
 
-    // One map: ground, start, demo path, the drawn line, two line paths, a rail, a jump box and a wall.
+    // One map: ground, start, demo path, the drawn line, two line paths, a rail, a jump box, a wall and a ramp.
     // Along +z from the start: line 0's coins (z 2..22), then the rail (z 26..32); the jump box is
-    // 8 to the left, the wall 8 behind.
+    // 8 to the left, the wall 8 behind, the ramp 8 to the right.
     static GameObject Map(string name)
     {
         GameObject map = Make(name, null);
@@ -69,6 +69,11 @@ public static class Scenes
         rail.AddComponent<GrindBox>().LTPath = Path(rail, new Vector3(0, 0.4f, 25), new Vector3(0, 0.4f, 26), new Vector3(0, 0.4f, 32), new Vector3(0, 0.4f, 33));
         Box("JumpBox", map.transform, new Vector3(-8, 0.15f, 0), new Vector3(1, 0.3f, 3)).AddComponent<JumpBox>().mandatory = true;
         Box("Wall", map.transform, new Vector3(0, 1, -8), new Vector3(10, 2, 0.5f)).tag = "Hitter";
+        // The ramp: a slab pitched 50°, rising away from the start; its top face meets the ground 7 to the right (a
+        // metre of it lies below) and climbs 2.3 to the top lip, where a thin jump box lies flush with it.
+        GameObject ramp = Box("Ramp", map.transform, new Vector3(7.796f, 0.637f, 0), new Vector3(4, 0.4f, 3));
+        ramp.transform.localRotation = Quaternion.Euler(0, 0, 50);
+        Box("RampJumpBox", ramp.transform, new Vector3(1.975f, 0, 0), new Vector3(0.05f, 0.4f, 3)).AddComponent<JumpBox>();
         return map;
     }
 

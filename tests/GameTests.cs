@@ -102,17 +102,22 @@ public class GameTests
         StepUntil(() => pc.grinding, 3);
     }
 
-    // A double tap to one side, then the rider set pitched 52° nose up against the jump box's near side, as on a
-    // ramp's lip (a hand plant needs that pitch; the stand-in's boxes have no slopes), and one frame to meet it.
+    // Turns to the ramp, 8 to the right of the start, and rides at it with the stick at v.
+    void RideAtRamp(float v)
+    {
+        Stick(1, 0);
+        Engine.Step(25);
+        Stick(0, v);
+    }
+
+    // A double tap to one side, then a ride up the ramp into the jump box on its lip.
     void HandPlant(float side)
     {
         Play();
         Tap(side * 0.2f, 0);
         Tap(side * 0.2f, 0);
-        float s = (float)Math.Sin(52 * Math.PI / 180), c = (float)Math.Cos(52 * Math.PI / 180);
-        pc.transform.rotation = Quaternion.Euler(-52, -90, 0);
-        pc.transform.position = new Vector3(-7.52f + 0.5f * c + 0.1f * s, 0.005f + 0.5f * s + 0.1f * c, 0);
-        Engine.Step(1);
+        RideAtRamp(1);
+        StepUntil(() => pc.handPlant, 200);
     }
 
     [Fact]
@@ -345,11 +350,23 @@ public class GameTests
         Engine.Step(5);
         Assert.True(pc.transform.position.y < y - 0.05f);
 
+        // up the ramp with the stick not forward: the pitch follows the slope, then its jump box launches one too
+        Play();
+        RideAtRamp(0.2f);
+        float climb = 0;
+        for (int i = 0; i < 200 && !pc.bigJump; i++)
+        {
+            climb = Mathf.Max(climb, -Mathf.DeltaAngle(0, pc.transform.rotation.eulerAngles.x));
+            Engine.Step(1);
+        }
+        Assert.True(pc.bigJump);
+        Assert.InRange(climb, 40, 50);
+
         HandPlant(-1);
         Assert.True(pc.handPlant && pc.balancing);
         Assert.EndsWith("EggPlant\n", Combo);
         Assert.True(StepUntil(() => pc.crashed, 80));
-        Assert.True(Mathf.Abs(pc.transform.position.x + 7.5f) < 1);
+        Assert.InRange(pc.transform.position.x, 8, 9.5f);
         HandPlant(1);
         Assert.True(pc.handPlant);
         Assert.EndsWith("HandPlant\n", Combo);

@@ -73,13 +73,19 @@ namespace UnityEngine
             }
         }
 
+        // The body's wheels.
+        internal static List<WheelCollider> Of(Rigidbody rb)
+        {
+            return new List<WheelCollider>(FindObjectsOfType<WheelCollider>()).FindAll(w => ReferenceEquals(w.body, rb));
+        }
+
         // One physics step of a body's grounded wheels. Each heads along the body's forward turned by steerAngle about
         // its up: the velocity sideways to the wheels' headings goes, the turn about the up axis is the forward speed
         // x tan(steerAngle) / the distance between the body's two wheels, the brakes slow the rolling speed by
         // brakeTorque / radius / mass per s² (at most 9.81) and the motors push by motorTorque / radius along the heading.
         internal static void Grip(Rigidbody rb, float dt)
         {
-            List<WheelCollider> wheels = new List<WheelCollider>(FindObjectsOfType<WheelCollider>()).FindAll(w => ReferenceEquals(w.body, rb));
+            List<WheelCollider> wheels = Of(rb);
             List<WheelCollider> grounded = wheels.FindAll(w => w.isGrounded);
             if (grounded.Count == 0) return;
             Transform t = rb.transform;

@@ -84,8 +84,12 @@ namespace UnityEngine
                         Transform frame = b.body == null ? b.transform : null;
                         Vector3 amin, amax, bmin, bmax;
                         a.GetBounds(frame, out amin, out amax);
-                        if (frame != null) bmin = -(bmax = b.size * 0.5f);
-                        else b.GetBounds(null, out bmin, out bmax);
+                        if (frame == null) b.GetBounds(null, out bmin, out bmax);
+                        else
+                        {
+                            bmax = b.size * 0.5f;
+                            bmin = -bmax;
+                        }
                         if (!Touching(amin, amax, bmin, bmax)) continue;
                         if (a.isTrigger || b.isTrigger)
                         {
@@ -159,8 +163,9 @@ namespace UnityEngine
         }
 
         // Moves the body out of the static box, worked in the box's frame, along the axis of least overlap (the
-        // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face), stops its
-        // motion into it, and stops its turning about the axes that lie in that face, so a landed body settles.
+        // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face) and stops
+        // its motion into it. So that a landed body settles, it also stops turning about the axes that lie in that
+        // face and, unless it has wheels to roll on, sliding along it.
         static void PushOut(Rigidbody rb, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
         {
             int axis = 0;
@@ -181,6 +186,7 @@ namespace UnityEngine
             if (distance > 0f) rb.transform.position += dir * distance;
             float into = Vector3.Dot(rb.velocity, dir);
             if (into < 0f) rb.velocity -= dir * into;
+            if (WheelCollider.Of(rb).Count == 0) rb.velocity = dir * Vector3.Dot(rb.velocity, dir);
             rb.angularVelocity = dir * Vector3.Dot(rb.angularVelocity, dir);
         }
 
