@@ -91,11 +91,12 @@ namespace UnityEngine
             Transform t = rb.transform;
             Vector3 up = t.up, side = Vector3.zero;
             float speed = Vector3.Dot(rb.velocity, t.forward), yaw = 0f, brake = 0f;
+            float wheelbase = Vector3.Distance(wheels[0].transform.position, wheels[1].transform.position);
             foreach (WheelCollider w in grounded)
             {
                 Vector3 heading = Quaternion.AngleAxis(w.steerAngle, up) * t.forward;
                 side += Vector3.Cross(up, heading);
-                yaw += speed * (float)Math.Tan(w.steerAngle * Math.PI / 180) / Vector3.Distance(wheels[0].transform.position, wheels[1].transform.position);
+                yaw += speed * (float)Math.Tan(w.steerAngle * Math.PI / 180) / wheelbase;
                 brake += w.brakeTorque / w.radius / rb.mass;
                 rb.velocity += heading * (w.motorTorque / w.radius / rb.mass * dt);
             }

@@ -18,7 +18,7 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index)
         {
-            if (!down || index != 0) throw new System.ArgumentException("Index out of bounds.");
+            if (!down || index != 0) throw new System.ArgumentException("No touch at index " + index);
             return finger;
         }
 
