@@ -74,6 +74,7 @@ namespace UnityEngine
                 if (rb.isKinematic) continue;
                 Vector3 impact = rb.velocity;
                 List<BoxCollider> own = boxes.FindAll(b => ReferenceEquals(b.body, rb));
+                bool rolls = WheelCollider.Of(rb).Count > 0;
                 foreach (BoxCollider a in own)
                 {
                     foreach (BoxCollider b in boxes)
@@ -112,7 +113,7 @@ namespace UnityEngine
                             continue;
                         }
                         Record(seen, messages, a, b, rb.gameObject, impact, frame.TransformPoint(point));
-                        PushOut(rb, frame, amin, amax, bmin, bmax);
+                        PushOut(rb, rolls, frame, amin, amax, bmin, bmax);
                     }
                 }
             }
@@ -166,7 +167,7 @@ namespace UnityEngine
         // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face) and stops
         // its motion into it. So that a landed body settles, it also stops turning about the axes that lie in that
         // face and, unless it has wheels to roll on, sliding along it.
-        static void PushOut(Rigidbody rb, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
+        static void PushOut(Rigidbody rb, bool rolls, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
         {
             int axis = 0;
             float least = float.PositiveInfinity;
@@ -186,7 +187,7 @@ namespace UnityEngine
             if (distance > 0f) rb.transform.position += dir * distance;
             float into = Vector3.Dot(rb.velocity, dir);
             if (into < 0f) rb.velocity -= dir * into;
-            if (WheelCollider.Of(rb).Count == 0) rb.velocity = dir * Vector3.Dot(rb.velocity, dir);
+            if (!rolls) rb.velocity = dir * Vector3.Dot(rb.velocity, dir);
             rb.angularVelocity = dir * Vector3.Dot(rb.angularVelocity, dir);
         }
 
