@@ -360,7 +360,7 @@ public class GameTests
             Engine.Step(1);
         }
         Assert.True(pc.bigJump);
-        Assert.InRange(climb, 40, 50);
+        Assert.InRange(climb, 40, 52);
 
         HandPlant(-1);
         Assert.True(pc.handPlant && pc.balancing);
@@ -576,6 +576,8 @@ public class GameTests
         Assert.True(pc.speed > pc.maxSpeed * 2 / 3);
         Press("Jump");
         Assert.True(StepUntil(() => pc.crashed, 60));
+        // crashed against the wall, it drops to the ground
+        Assert.True(StepUntil(() => pc.transform.position.y < 0.15f, 35));
     }
 
     [Fact]

@@ -298,13 +298,19 @@ public class OldTests
         Engine.Step(1);
         Assert.Equal(50000f, pc.frontWheel.brakeTorque);
         Assert.Equal(50000f, pc.backWheel.brakeTorque);
-        // the brake stops the rider, leaning it onto its front wheel but upright
-        Engine.Step(45);
-        Assert.True(pc.rb.velocity.magnitude < 0.1f);
-        Assert.True(Vector3.Angle(pc.transform.up, Vector3.up) < 25);
+        // the brake stops the rider; let go, the lean ends and it tips back onto both wheels, level, so a hop is no Hang 5
+        Engine.Step(55);
+        Assert.True(new Vector3(pc.rb.velocity.x, 0, pc.rb.velocity.z).magnitude < 0.1f);
         Input.Release();
         Engine.Step(2);
         Assert.Equal(0f, pc.frontWheel.brakeTorque);
+        Engine.Step(48);
+        Assert.True(pc.frontWheel.isGrounded && pc.backWheel.isGrounded);
+        Assert.True(Vector3.Angle(pc.transform.up, Vector3.up) < 3);
+        Tap(640, 100);
+        Engine.Step(30);
+        Assert.EndsWith("Bunny Hop - 10 pts\n", Combo);
+        Assert.Equal(0, PlayerPrefs.GetInt("Hang5"));
     }
 
     [Fact]
@@ -414,35 +420,31 @@ public class OldTests
     {
         Start();
         Play();
-        Tap(640, 100);
-        Input.Press(new Vector2(640, 300));
-        Engine.Step(30);
+        // rolling backwards, a held still touch brakes and its lean lifts the front wheel until let go
+        Swipe(200, 400, 200, 500);
+        Engine.Step(6);
+        Input.Press(new Vector2(200, 100));
+        Engine.Step(60);
+        Assert.True(!pc.frontWheel.isGrounded && pc.backWheel.isGrounded);
         Input.Release();
-        Engine.Step(100);
-        Assert.False(pc.frontWheel.isGrounded);
-        Assert.True(pc.backWheel.isGrounded);
-        Tap(640, 100);
-        Engine.Step(1);
-        Assert.EndsWith("Manual 2.0s - 39 pts\n", Combo);
+        Engine.Step(20);
+        Assert.EndsWith("Manual 1.1s - 22 pts\n", Combo);
         float best = PlayerPrefs.GetFloat("ManualTime");
-        mc.RegisterTrick(OldTrick.Manual, 1.5f);
-        Assert.EndsWith("Manual 1.5s - 30 pts\n", Combo);
+        mc.RegisterTrick(OldTrick.Manual, 1.02f);
+        Assert.EndsWith("Manual 1.0s - 20 pts\n", Combo);
         Assert.Equal(2, PlayerPrefs.GetInt("Manual"));
         Assert.Equal(best, PlayerPrefs.GetFloat("ManualTime"));
         mc.RegisterTrick(OldTrick.Manual, 3f);
         Assert.Equal(3f, PlayerPrefs.GetFloat("ManualTime"));
-        Assert.Equal(10 + 39 + 10 + 30 + 60, cc.freestyleScore);
-        // the brake's lean tips the nose onto the front wheel
-        Engine.Step(60);
+        Assert.Equal(22 + 20 + 60, cc.freestyleScore);
+        // rolling forwards, the brake's lean holds the nose down on the front wheel
         Swipe(200, 600, 200, 400, 2);
         Input.Press(new Vector2(200, 100));
-        Engine.Step(40);
-        Input.Release();
-        Engine.Step(60);
+        Engine.Step(100);
         Assert.True(pc.frontWheel.isGrounded && !pc.backWheel.isGrounded);
-        Tap(640, 100);
-        Engine.Step(1);
-        Assert.EndsWith("Hang 5 1.3s - 26 pts\n", Combo);
+        Input.Release();
+        Engine.Step(20);
+        Assert.EndsWith("Hang 5 1.6s - 31 pts\n", Combo);
         Assert.Equal(1, PlayerPrefs.GetInt("Hang5"));
     }
 

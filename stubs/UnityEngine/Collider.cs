@@ -28,15 +28,20 @@ namespace UnityEngine
     {
         public Vector3 size = Vector3.one;
 
+        // The world position of corner i (0..7) of the box.
+        internal Vector3 Corner(int i)
+        {
+            Vector3 h = size * 0.5f;
+            return transform.TransformPoint(new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z));
+        }
+
         // Bounds of the box's 8 corners in the frame's local space, or on the world axes when frame is null.
         internal void GetBounds(Transform frame, out Vector3 min, out Vector3 max)
         {
-            Transform t = transform;
-            Vector3 h = size * 0.5f;
             min = max = Vector3.zero;
             for (int i = 0; i < 8; i++)
             {
-                Vector3 corner = t.TransformPoint(new Vector3((i & 1) != 0 ? h.x : -h.x, (i & 2) != 0 ? h.y : -h.y, (i & 4) != 0 ? h.z : -h.z));
+                Vector3 corner = Corner(i);
                 if (frame != null) corner = frame.InverseTransformPoint(corner);
                 min = i == 0 ? corner : Vector3.Min(min, corner);
                 max = i == 0 ? corner : Vector3.Max(max, corner);
@@ -56,10 +61,16 @@ namespace UnityEngine
         {
             get
             {
-                if (!enabled || this == null || !gameObject.activeInHierarchy) return false;
                 RaycastHit hit;
-                return Physics.Raycast(new Ray(transform.position, Vector3.down), out hit, radius, body);
+                return Ground(out hit);
             }
+        }
+
+        bool Ground(out RaycastHit hit)
+        {
+            hit = default(RaycastHit);
+            if (!enabled || this == null || !gameObject.activeInHierarchy) return false;
+            return Physics.Raycast(new Ray(transform.position, Vector3.down), out hit, radius, body);
         }
 
         // Revolutions per minute from the body's forward speed while grounded.
@@ -79,17 +90,25 @@ namespace UnityEngine
             return new List<WheelCollider>(FindObjectsOfType<WheelCollider>()).FindAll(w => ReferenceEquals(w.body, rb));
         }
 
-        // One physics step of a body's grounded wheels. Each heads along the body's forward turned by steerAngle about
-        // its up: the velocity sideways to the wheels' headings goes, the turn about the up axis is the forward speed
-        // x tan(steerAngle) / the distance between the body's two wheels, the brakes slow the rolling speed by
-        // brakeTorque / radius / mass per s² (at most 9.81) and the motors push by motorTorque / radius along the heading.
+        // One physics step of a body's grounded wheels, in the plane of the ground under them (up is its mean normal).
+        // Each heads along the body's forward turned by steerAngle about that up: the velocity sideways to the wheels'
+        // headings goes, the turn about the up axis is the forward speed x tan(steerAngle) / the distance between the
+        // body's two wheels, the brakes slow the rolling speed by brakeTorque / radius / mass per s² (at most 9.81)
+        // and the motors push by motorTorque / radius along the heading.
         internal static void Grip(Rigidbody rb, float dt)
         {
-            List<WheelCollider> wheels = Of(rb);
-            List<WheelCollider> grounded = wheels.FindAll(w => w.isGrounded);
+            List<WheelCollider> wheels = Of(rb), grounded = new List<WheelCollider>();
+            Vector3 up = Vector3.zero, side = Vector3.zero;
+            foreach (WheelCollider w in wheels)
+            {
+                RaycastHit hit;
+                if (!w.Ground(out hit)) continue;
+                grounded.Add(w);
+                up += hit.normal;
+            }
             if (grounded.Count == 0) return;
             Transform t = rb.transform;
-            Vector3 up = t.up, side = Vector3.zero;
+            up = up.normalized;
             float speed = Vector3.Dot(rb.velocity, t.forward), yaw = 0f, brake = 0f;
             float wheelbase = Vector3.Distance(wheels[0].transform.position, wheels[1].transform.position);
             foreach (WheelCollider w in grounded)

@@ -74,7 +74,7 @@ namespace UnityEngine
                 if (rb.isKinematic) continue;
                 Vector3 impact = rb.velocity;
                 List<BoxCollider> own = boxes.FindAll(b => ReferenceEquals(b.body, rb));
-                bool rolls = WheelCollider.Of(rb).Count > 0;
+                List<WheelCollider> wheels = WheelCollider.Of(rb);
                 foreach (BoxCollider a in own)
                 {
                     foreach (BoxCollider b in boxes)
@@ -113,7 +113,7 @@ namespace UnityEngine
                             continue;
                         }
                         Record(seen, messages, a, b, rb.gameObject, impact, frame.TransformPoint(point));
-                        PushOut(rb, rolls, frame, amin, amax, bmin, bmax);
+                        PushOut(rb, wheels, a, frame, amin, amax, bmin, bmax, frame.TransformPoint(point));
                     }
                 }
             }
@@ -164,10 +164,16 @@ namespace UnityEngine
         }
 
         // Moves the body out of the static box, worked in the box's frame, along the axis of least overlap (the
-        // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face) and stops
-        // its motion into it. So that a landed body settles, it also stops turning about the axes that lie in that
-        // face and, unless it has wheels to roll on, sliding along it.
-        static void PushOut(Rigidbody rb, bool rolls, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax)
+        // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face). It touches
+        // where its box's corners lie in the static box (their mean), or, with none there, at the centre of the
+        // overlap. On one corner or edge, unless both its wheels are down, the push there stops that point going in,
+        // as a contact without bounce does, and so turns the body about it: a body on a corner tips down onto the
+        // face. Otherwise it rests on the face: the motion into it stops and, so that a landed body settles, so
+        // does the turning about the axes that lie in the face, but for the turn that the push at an off-centre
+        // touching point gives. A body without wheels to roll on also loses as much of its slide along the face
+        // as of its motion into it (friction 1): a resting body holds on a face whose normal is more up than
+        // sideways, and a wall, which bears no weight, stops only the motion into it.
+        static void PushOut(Rigidbody rb, List<WheelCollider> wheels, BoxCollider a, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax, Vector3 point)
         {
             int axis = 0;
             float least = float.PositiveInfinity;
@@ -185,10 +191,33 @@ namespace UnityEngine
             float distance = Mathf.Max(Mathf.Min(up, down), 0f);
             Vector3 dir = frame.rotation * new Vector3(axis == 0 ? sign : 0f, axis == 1 ? sign : 0f, axis == 2 ? sign : 0f);
             if (distance > 0f) rb.transform.position += dir * distance;
-            float into = Vector3.Dot(rb.velocity, dir);
-            if (into < 0f) rb.velocity -= dir * into;
-            if (!rolls) rb.velocity = dir * Vector3.Dot(rb.velocity, dir);
+            Vector3 sum = Vector3.zero;
+            int count = 0;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = a.Corner(i), local = frame.InverseTransformPoint(corner);
+                if (!Touching(local, local, bmin, bmax)) continue;
+                sum += corner;
+                count++;
+            }
+            Vector3 r = (count > 0 ? sum / count : point) - rb.position, arm = Vector3.Cross(r, dir), turn = rb.Turn(arm);
+            // The inverse of the mass the push meets at that point, the body's turning included.
+            float share = 1f / rb.mass + Vector3.Dot(arm, turn);
+            bool rolls = wheels.Count > 0;
+            if ((count == 1 || count == 2) && !(rolls && wheels.TrueForAll(w => w.isGrounded)))
+            {
+                float pointInto = Vector3.Dot(rb.velocity + Vector3.Cross(rb.angularVelocity, r), dir);
+                if (pointInto >= 0f) return;
+                rb.velocity -= dir * (pointInto / share / rb.mass);
+                rb.angularVelocity -= turn * (pointInto / share);
+                return;
+            }
+            float into = Mathf.Min(Vector3.Dot(rb.velocity, dir), 0f);
+            rb.velocity -= dir * into;
+            Vector3 slide = rb.velocity - dir * Vector3.Dot(rb.velocity, dir);
+            if (!rolls) rb.velocity -= slide.normalized * Mathf.Min(slide.magnitude, -into);
             rb.angularVelocity = dir * Vector3.Dot(rb.angularVelocity, dir);
+            if (count > 0) rb.angularVelocity -= turn * (into / share);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)

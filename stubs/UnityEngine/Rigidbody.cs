@@ -65,22 +65,31 @@ namespace UnityEngine
             force = torque = Vector3.zero;
             if (isKinematic) return;
             velocity += (f / mass + new Vector3(0f, -9.81f, 0f)) * dt;
-            if (t.sqrMagnitude > 0f)
-            {
-                Quaternion r = transform.rotation;
-                Vector3 local = Quaternion.Inverse(r) * t, inertia = Inertia();
-                angularVelocity += r * new Vector3(local.x / inertia.x, local.y / inertia.y, local.z / inertia.z) * dt;
-            }
-            RigidbodyConstraints c = constraints;
-            angularVelocity = new Vector3((c & RigidbodyConstraints.FreezeRotationX) != 0 ? 0f : angularVelocity.x,
-                (c & RigidbodyConstraints.FreezeRotationY) != 0 ? 0f : angularVelocity.y,
-                (c & RigidbodyConstraints.FreezeRotationZ) != 0 ? 0f : angularVelocity.z);
+            if (t.sqrMagnitude > 0f) angularVelocity += Turn(t) * dt;
+            angularVelocity = Free(angularVelocity);
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
             Transform tr = transform;
             tr.position += velocity * dt;
             float w = angularVelocity.magnitude;
             if (w > 1e-6f) tr.rotation = (Quaternion.AngleAxis(w * dt * 180f / Mathf.PI, angularVelocity) * tr.rotation).normalized;
             WheelCollider.Grip(this, dt);
+        }
+
+        // The angular velocity a world torque gives in a second, through the inertia per local axis, about the free axes.
+        internal Vector3 Turn(Vector3 torque)
+        {
+            Quaternion r = transform.rotation;
+            Vector3 local = Quaternion.Inverse(r) * torque, inertia = Inertia();
+            return Free(r * new Vector3(local.x / inertia.x, local.y / inertia.y, local.z / inertia.z));
+        }
+
+        // The angular velocity less its parts about the frozen world axes.
+        Vector3 Free(Vector3 w)
+        {
+            RigidbodyConstraints c = constraints;
+            return new Vector3((c & RigidbodyConstraints.FreezeRotationX) != 0 ? 0f : w.x,
+                (c & RigidbodyConstraints.FreezeRotationY) != 0 ? 0f : w.y,
+                (c & RigidbodyConstraints.FreezeRotationZ) != 0 ? 0f : w.z);
         }
 
         // The inertia per local axis of a solid box of the body's mass as large as the bounds of its own boxes in its
