@@ -112,8 +112,9 @@ namespace UnityEngine
                             if (b.body.isKinematic) Record(seen, messages, b, a, b.body.gameObject, other - impact, point);
                             continue;
                         }
-                        Record(seen, messages, a, b, rb.gameObject, impact, frame.TransformPoint(point));
-                        PushOut(rb, wheels, a, frame, amin, amax, bmin, bmax, frame.TransformPoint(point));
+                        Vector3 at = frame.TransformPoint(point);
+                        Record(seen, messages, a, b, rb.gameObject, impact, at);
+                        PushOut(rb, wheels, a, frame, amin, amax, bmin, bmax, at);
                     }
                 }
             }
@@ -200,16 +201,15 @@ namespace UnityEngine
                 sum += corner;
                 count++;
             }
-            Vector3 r = (count > 0 ? sum / count : point) - rb.position, arm = Vector3.Cross(r, dir), turn = rb.Turn(arm);
-            // The inverse of the mass the push meets at that point, the body's turning included.
-            float share = 1f / rb.mass + Vector3.Dot(arm, turn);
+            Vector3 r = (count > 0 ? sum / count : point) - rb.position, arm = Vector3.Cross(r, dir), turn;
             bool rolls = wheels.Count > 0;
             if ((count == 1 || count == 2) && !(rolls && wheels.TrueForAll(w => w.isGrounded)))
             {
                 float pointInto = Vector3.Dot(rb.velocity + Vector3.Cross(rb.angularVelocity, r), dir);
                 if (pointInto >= 0f) return;
-                rb.velocity -= dir * (pointInto / share / rb.mass);
-                rb.angularVelocity -= turn * (pointInto / share);
+                float push = Push(rb, arm, -pointInto, out turn);
+                rb.velocity += dir * (push / rb.mass);
+                rb.angularVelocity += turn * push;
                 return;
             }
             float into = Mathf.Min(Vector3.Dot(rb.velocity, dir), 0f);
@@ -217,7 +217,18 @@ namespace UnityEngine
             Vector3 slide = rb.velocity - dir * Vector3.Dot(rb.velocity, dir);
             if (!rolls) rb.velocity -= slide.normalized * Mathf.Min(slide.magnitude, -into);
             rb.angularVelocity = dir * Vector3.Dot(rb.angularVelocity, dir);
-            if (count > 0) rb.angularVelocity -= turn * (into / share);
+            if (count == 0 || into == 0f) return;
+            float rest = Push(rb, arm, -into, out turn);
+            rb.angularVelocity += turn * rest;
+        }
+
+        // The push (an impulse) that stops a point of the body, at lever arm (its offset x the face's normal), going
+        // into the face at that speed, the mass it meets taking the body's turning in; turn is what a unit of it
+        // adds to the angular velocity.
+        static float Push(Rigidbody rb, Vector3 arm, float speed, out Vector3 turn)
+        {
+            turn = rb.Turn(arm);
+            return speed / (1f / rb.mass + Vector3.Dot(arm, turn));
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
