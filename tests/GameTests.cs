@@ -350,12 +350,13 @@ public class GameTests
         Engine.Step(5);
         Assert.True(pc.transform.position.y < y - 0.05f);
 
-        // up the ramp with the stick not forward: the pitch follows the slope, then its jump box launches one too
+        // up the ramp, the stick let go before the lip: the pitch follows the slope, then its jump box launches one too
         Play();
-        RideAtRamp(0.2f);
+        RideAtRamp(1);
         float climb = 0;
         for (int i = 0; i < 200 && !pc.bigJump; i++)
         {
+            if (i == 120) Stick(0, 0);
             climb = Mathf.Max(climb, -Mathf.DeltaAngle(0, pc.transform.rotation.eulerAngles.x));
             Engine.Step(1);
         }

@@ -311,6 +311,17 @@ public class OldTests
         Engine.Step(30);
         Assert.EndsWith("Bunny Hop - 10 pts\n", Combo);
         Assert.Equal(0, PlayerPrefs.GetInt("Hang5"));
+        // a longer hold leans it harder, and it still ends back on both wheels, level
+        Start();
+        Play();
+        Swipe(200, 600, 200, 400, 2);
+        Engine.Step(30);
+        Input.Press(new Vector2(200, 100));
+        Engine.Step(150);
+        Input.Release();
+        Engine.Step(100);
+        Assert.True(pc.frontWheel.isGrounded && pc.backWheel.isGrounded);
+        Assert.True(Vector3.Angle(pc.transform.up, Vector3.up) < 3);
     }
 
     [Fact]
@@ -444,7 +455,7 @@ public class OldTests
         Assert.True(pc.frontWheel.isGrounded && !pc.backWheel.isGrounded);
         Input.Release();
         Engine.Step(20);
-        Assert.EndsWith("Hang 5 1.6s - 31 pts\n", Combo);
+        Assert.EndsWith("Hang 5 1.5s - 31 pts\n", Combo);
         Assert.Equal(1, PlayerPrefs.GetInt("Hang5"));
     }
 

@@ -90,28 +90,34 @@ namespace UnityEngine
             return new List<WheelCollider>(FindObjectsOfType<WheelCollider>()).FindAll(w => ReferenceEquals(w.body, rb));
         }
 
-        // One physics step of a body's grounded wheels, in the plane of the ground under them (up is its mean normal).
-        // Each heads along the body's forward turned by steerAngle about that up: the velocity sideways to the wheels'
-        // headings goes, the turn about the up axis is the forward speed x tan(steerAngle) / the distance between the
-        // body's two wheels, the brakes slow the rolling speed by brakeTorque / radius / mass per s² (at most 9.81)
-        // and the motors push by motorTorque / radius along the heading.
-        internal static void Grip(Rigidbody rb, float dt)
+        // The body's wheels that stand on the ground: grounded, on a face turned toward the body's underside (not
+        // those of a body upside down), each with the ground under it.
+        internal static List<(WheelCollider wheel, RaycastHit hit)> Down(Rigidbody rb, List<WheelCollider> wheels)
         {
-            List<WheelCollider> wheels = Of(rb), grounded = new List<WheelCollider>();
-            Vector3 up = Vector3.zero, side = Vector3.zero;
+            List<(WheelCollider, RaycastHit)> down = new List<(WheelCollider, RaycastHit)>();
             foreach (WheelCollider w in wheels)
             {
                 RaycastHit hit;
-                if (!w.Ground(out hit)) continue;
-                grounded.Add(w);
-                up += hit.normal;
+                if (w.Ground(out hit) && Vector3.Dot(hit.normal, rb.transform.up) > -0.5f) down.Add((w, hit));
             }
-            if (grounded.Count == 0) return;
+            return down;
+        }
+
+        // One physics step of the wheels that stand on the ground, in the plane of the ground under them (up is its
+        // mean normal). Each heads along the body's forward turned by steerAngle about that up: the velocity sideways to
+        // the wheels' headings goes, the turn about the up axis is the forward speed x tan(steerAngle) / the distance
+        // between the body's two wheels, the brakes slow the rolling speed by brakeTorque / radius / mass per s² (at
+        // most 9.81), the motors push by motorTorque / radius along the heading, and a roll under 0.05 stops.
+        internal static void Grip(Rigidbody rb, List<WheelCollider> wheels, List<(WheelCollider wheel, RaycastHit hit)> down, float dt)
+        {
+            if (down.Count == 0) return;
+            Vector3 up = Vector3.zero, side = Vector3.zero;
+            foreach ((WheelCollider _, RaycastHit hit) in down) up += hit.normal;
             Transform t = rb.transform;
             up = up.normalized;
             float speed = Vector3.Dot(rb.velocity, t.forward), yaw = 0f, brake = 0f;
             float wheelbase = Vector3.Distance(wheels[0].transform.position, wheels[1].transform.position);
-            foreach (WheelCollider w in grounded)
+            foreach ((WheelCollider w, RaycastHit _) in down)
             {
                 Vector3 heading = Quaternion.AngleAxis(w.steerAngle, up) * t.forward;
                 side += Vector3.Cross(up, heading);
@@ -123,6 +129,8 @@ namespace UnityEngine
             rb.velocity -= side * Vector3.Dot(rb.velocity, side);
             Vector3 rolling = rb.velocity - up * Vector3.Dot(rb.velocity, up);
             rb.velocity -= rolling.normalized * Mathf.Min(rolling.magnitude, Mathf.Min(brake, 9.81f) * dt);
+            rolling = rb.velocity - up * Vector3.Dot(rb.velocity, up);
+            if (rolling.magnitude < 0.05f) rb.velocity -= rolling;
             rb.angularVelocity += up * (yaw - Vector3.Dot(rb.angularVelocity, up));
         }
     }

@@ -72,9 +72,11 @@ namespace UnityEngine
             foreach (Rigidbody rb in bodies)
             {
                 if (rb.isKinematic) continue;
+                List<WheelCollider> wheels = WheelCollider.Of(rb);
+                List<(WheelCollider wheel, RaycastHit hit)> down = WheelCollider.Down(rb, wheels);
+                WheelCollider.Grip(rb, wheels, down, dt);
                 Vector3 impact = rb.velocity;
                 List<BoxCollider> own = boxes.FindAll(b => ReferenceEquals(b.body, rb));
-                List<WheelCollider> wheels = WheelCollider.Of(rb);
                 foreach (BoxCollider a in own)
                 {
                     foreach (BoxCollider b in boxes)
@@ -114,7 +116,7 @@ namespace UnityEngine
                         }
                         Vector3 at = frame.TransformPoint(point);
                         Record(seen, messages, a, b, rb.gameObject, impact, at);
-                        PushOut(rb, wheels, a, frame, amin, amax, bmin, bmax, at);
+                        PushOut(rb, wheels.Count > 0, down, a, frame, amin, amax, bmin, bmax, at, dt);
                     }
                 }
             }
@@ -167,14 +169,18 @@ namespace UnityEngine
         // Moves the body out of the static box, worked in the box's frame, along the axis of least overlap (the
         // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face). It touches
         // where its box's corners lie in the static box (their mean), or, with none there, at the centre of the
-        // overlap. On one corner or edge, unless both its wheels are down, the push there stops that point going in,
-        // as a contact without bounce does, and so turns the body about it: a body on a corner tips down onto the
-        // face. Otherwise it rests on the face: the motion into it stops and, so that a landed body settles, so
-        // does the turning about the axes that lie in the face, but for the turn that the push at an off-centre
-        // touching point gives. A body without wheels to roll on also loses as much of its slide along the face
-        // as of its motion into it (friction 1): a resting body holds on a face whose normal is more up than
-        // sideways, and a wall, which bears no weight, stops only the motion into it.
-        static void PushOut(Rigidbody rb, List<WheelCollider> wheels, BoxCollider a, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax, Vector3 point)
+        // overlap. Then, without bounce:
+        // - A body with wheels tips about where it bears. On one wheel: its touching corners, or that wheel's ground
+        //   when its centre of mass lies between the two (the corners alone would tip it onto its box's nose or
+        //   tail); a turn that would carry its centre of mass over the wheel (within the wheel's radius of above
+        //   it) stops there, so it tips back onto the other wheel whatever brought it there. On both: a touch
+        //   beyond them. Off them: one corner or edge. The push there stops that point going in, through the mass
+        //   it meets with the body's turning taken in, and so turns the body about it.
+        // - Otherwise it rests on the face: the motion into it stops and, so that a landed body settles, so does the
+        //   turning about the axes that lie in it.
+        // A body that stands on no wheel (or has none) also holds on the face it touches, but for a wheeled one across
+        // an edge (no corner in, as a board on a rail), which slides; resting, it keeps no turn at all.
+        static void PushOut(Rigidbody rb, bool rolls, List<(WheelCollider wheel, RaycastHit hit)> down, BoxCollider a, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax, Vector3 point, float dt)
         {
             int axis = 0;
             float least = float.PositiveInfinity;
@@ -187,9 +193,9 @@ namespace UnityEngine
                     axis = i;
                 }
             }
-            float up = bmax[axis] - amin[axis], down = amax[axis] - bmin[axis];
-            float sign = up <= down ? 1f : -1f;
-            float distance = Mathf.Max(Mathf.Min(up, down), 0f);
+            float up = bmax[axis] - amin[axis], below = amax[axis] - bmin[axis];
+            float sign = up <= below ? 1f : -1f;
+            float distance = Mathf.Max(Mathf.Min(up, below), 0f);
             Vector3 dir = frame.rotation * new Vector3(axis == 0 ? sign : 0f, axis == 1 ? sign : 0f, axis == 2 ? sign : 0f);
             if (distance > 0f) rb.transform.position += dir * distance;
             Vector3 sum = Vector3.zero;
@@ -201,25 +207,58 @@ namespace UnityEngine
                 sum += corner;
                 count++;
             }
-            Vector3 r = (count > 0 ? sum / count : point) - rb.position, arm = Vector3.Cross(r, dir), turn;
-            bool rolls = wheels.Count > 0;
-            if ((count == 1 || count == 2) && !(rolls && wheels.TrueForAll(w => w.isGrounded)))
+            Vector3 at = count > 0 ? sum / count : point;
+            bool tips = rolls && (count == 1 || count == 2);
+            if (down.Count == 1)
             {
+                if (Vector3.Dot(Along(at - rb.position, dir), Along(down[0].hit.point - rb.position, dir)) < 0f) at = down[0].hit.point;
+                tips = count > 0;
+            }
+            else if (down.Count == 2 && count > 0)
+            {
+                Vector3 line = down[1].hit.point - down[0].hit.point;
+                float between = Vector3.Dot(at - down[0].hit.point, line) / line.sqrMagnitude;
+                tips = between < 0f || between > 1f;
+            }
+            if (tips)
+            {
+                Vector3 r = at - rb.position, turn;
                 float pointInto = Vector3.Dot(rb.velocity + Vector3.Cross(rb.angularVelocity, r), dir);
                 if (pointInto >= 0f) return;
-                float push = Push(rb, arm, -pointInto, out turn);
+                float push = Push(rb, Vector3.Cross(r, dir), -pointInto, out turn);
                 rb.velocity += dir * (push / rb.mass);
                 rb.angularVelocity += turn * push;
+                if (down.Count == 0) Hold(rb, dir, dt);
+                if (down.Count != 1) return;
+                Vector3 off = Along(rb.position - down[0].wheel.transform.position, dir), over = Vector3.Cross(off, dir).normalized;
+                if (off.magnitude < down[0].wheel.radius) rb.angularVelocity -= over * Mathf.Max(Vector3.Dot(rb.angularVelocity, over), 0f);
                 return;
             }
-            float into = Mathf.Min(Vector3.Dot(rb.velocity, dir), 0f);
-            rb.velocity -= dir * into;
-            Vector3 slide = rb.velocity - dir * Vector3.Dot(rb.velocity, dir);
-            if (!rolls) rb.velocity -= slide.normalized * Mathf.Min(slide.magnitude, -into);
-            rb.angularVelocity = dir * Vector3.Dot(rb.angularVelocity, dir);
-            if (count == 0 || into == 0f) return;
-            float rest = Push(rb, arm, -into, out turn);
-            rb.angularVelocity += turn * rest;
+            rb.velocity -= dir * Mathf.Min(Vector3.Dot(rb.velocity, dir), 0f);
+            if (down.Count > 0 || (rolls && count == 0))
+            {
+                rb.angularVelocity = dir * Vector3.Dot(rb.angularVelocity, dir);
+                return;
+            }
+            Hold(rb, dir, dt);
+            rb.angularVelocity = Vector3.zero;
+        }
+
+        // The part of an offset that lies along the face (its normal's part taken out).
+        static Vector3 Along(Vector3 offset, Vector3 normal)
+        {
+            return offset - normal * Vector3.Dot(offset, normal);
+        }
+
+        // A body held on a face loses its slide along it, with this step's move along it, and its spin about the
+        // face's normal; a wall (a normal near level) bears no weight and so holds nothing.
+        static void Hold(Rigidbody rb, Vector3 dir, float dt)
+        {
+            if (Mathf.Abs(dir.y) < 0.5f) return;
+            Vector3 slide = Along(rb.velocity, dir);
+            rb.velocity -= slide;
+            rb.transform.position -= slide * dt;
+            rb.angularVelocity -= dir * Vector3.Dot(rb.angularVelocity, dir);
         }
 
         // The push (an impulse) that stops a point of the body, at lever arm (its offset x the face's normal), going

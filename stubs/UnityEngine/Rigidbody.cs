@@ -1,5 +1,5 @@
-// Plain stand-in for Unity's physics body: forces, torques (through the inertia of its boxes) and gravity, and the
-// grip of its grounded wheels, integrated into the transform each physics step.
+// Plain stand-in for Unity's physics body: forces, torques (through the inertia of its boxes) and gravity, integrated
+// into the transform each physics step.
 using System;
 
 namespace UnityEngine
@@ -57,8 +57,8 @@ namespace UnityEngine
             angularVelocity = Vector3.zero;
         }
 
-        // One physics step: forces and gravity into velocity, torque into angular velocity through the inertia per
-        // local axis, both into the pose, then the grip of the wheels still on the ground.
+        // One physics step: forces and gravity into velocity, torque into angular velocity through the inertia, both
+        // into the pose.
         internal void Integrate(float dt)
         {
             Vector3 f = force, t = torque;
@@ -72,15 +72,23 @@ namespace UnityEngine
             tr.position += velocity * dt;
             float w = angularVelocity.magnitude;
             if (w > 1e-6f) tr.rotation = (Quaternion.AngleAxis(w * dt * 180f / Mathf.PI, angularVelocity) * tr.rotation).normalized;
-            WheelCollider.Grip(this, dt);
         }
 
-        // The angular velocity a world torque gives in a second, through the inertia per local axis, about the free axes.
+        // The angular velocity a world torque gives in a second: about the free world axes only, through the body's
+        // inertia about them (the inertia per local axis turned into the world axes), so that a push's turn takes as
+        // much energy as it gives, whatever axes are frozen. Solves I w = torque on the free axes (Cramer's rule), a
+        // frozen axis' row and column set to those of the identity.
         internal Vector3 Turn(Vector3 torque)
         {
-            Quaternion r = transform.rotation;
-            Vector3 local = Quaternion.Inverse(r) * torque, inertia = Inertia();
-            return Free(r * new Vector3(local.x / inertia.x, local.y / inertia.y, local.z / inertia.z));
+            Vector3 inertia = Inertia();
+            Vector3[] axes = { transform.right, transform.up, transform.forward }, columns = new Vector3[3];
+            for (int j = 0; j < 3; j++)
+            {
+                Vector3 unit = new Vector3(j == 0 ? 1f : 0f, j == 1 ? 1f : 0f, j == 2 ? 1f : 0f);
+                columns[j] = Free(unit).Equals(unit) ? Free(axes[0] * (inertia.x * axes[0][j]) + axes[1] * (inertia.y * axes[1][j]) + axes[2] * (inertia.z * axes[2][j])) : unit;
+            }
+            Vector3 t = Free(torque), c0 = columns[0], c1 = columns[1], c2 = columns[2];
+            return new Vector3(Vector3.Dot(t, Vector3.Cross(c1, c2)), Vector3.Dot(c0, Vector3.Cross(t, c2)), Vector3.Dot(c0, Vector3.Cross(c1, t))) / Vector3.Dot(c0, Vector3.Cross(c1, c2));
         }
 
         // The angular velocity less its parts about the frozen world axes.
