@@ -170,16 +170,15 @@ namespace UnityEngine
         // shorter way out along each axis, so a thin box deep inside a wide one leaves by the near face). It touches
         // where its box's corners lie in the static box (their mean), or, with none there, at the centre of the
         // overlap. Then, without bounce:
-        // - A body with wheels tips about where it bears. On one wheel: its touching corners, or that wheel's ground
+        // - A body with wheels tips about where it bears: on one wheel, its touching corners, or that wheel's ground
         //   when its centre of mass lies between the two (the corners alone would tip it onto its box's nose or
-        //   tail); a turn that would carry its centre of mass over the wheel (within the wheel's radius of above
-        //   it) stops there, so it tips back onto the other wheel whatever brought it there. On both: a touch
-        //   beyond them. Off them: one corner or edge. The push there stops that point going in, through the mass
-        //   it meets with the body's turning taken in, and so turns the body about it.
-        // - Otherwise it rests on the face: the motion into it stops and, so that a landed body settles, so does the
-        //   turning about the axes that lie in it.
-        // A body that stands on no wheel (or has none) also holds on the face it touches, but for a wheeled one across
-        // an edge (no corner in, as a board on a rail), which slides; resting, it keeps no turn at all.
+        //   tail), and a turn that would carry its centre of mass over the wheel (within the wheel's radius of above
+        //   it) stops, so that it tips back onto the other whatever brought it there; on both wheels, a touch beyond
+        //   them; off its wheels, a single corner. The push there stops that point going in, through the mass it
+        //   meets with the body's turning taken in, and so turns the body about it.
+        // - Otherwise it rests: the motion into the face stops, and so does the turning about the axes that lie in
+        //   it. A body standing on no wheel (or with none) is held there too, but for a wheeled one across an edge (no
+        //   corner in, as a board across a rail), which slides; held, it keeps no turn at all.
         static void PushOut(Rigidbody rb, bool rolls, List<(WheelCollider wheel, RaycastHit hit)> down, BoxCollider a, Transform frame, Vector3 amin, Vector3 amax, Vector3 bmin, Vector3 bmax, Vector3 point, float dt)
         {
             int axis = 0;
@@ -208,7 +207,7 @@ namespace UnityEngine
                 count++;
             }
             Vector3 at = count > 0 ? sum / count : point;
-            bool tips = rolls && (count == 1 || count == 2);
+            bool tips = rolls && count == 1;
             if (down.Count == 1)
             {
                 if (Vector3.Dot(Along(at - rb.position, dir), Along(down[0].hit.point - rb.position, dir)) < 0f) at = down[0].hit.point;
