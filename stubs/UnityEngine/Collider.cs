@@ -90,8 +90,8 @@ namespace UnityEngine
             return new List<WheelCollider>(FindObjectsOfType<WheelCollider>()).FindAll(w => ReferenceEquals(w.body, rb));
         }
 
-        // The body's wheels that stand on the ground: grounded, on a face turned toward the body's underside (not
-        // those of a body upside down), each with the ground under it.
+        // The body's wheels that stand on the ground: grounded, the body not upside down (its up within 120° of the
+        // ground's normal, so a rider on its nose still stands on its front wheel), each with the ground under it.
         internal static List<(WheelCollider wheel, RaycastHit hit)> Down(Rigidbody rb, List<WheelCollider> wheels)
         {
             List<(WheelCollider, RaycastHit)> down = new List<(WheelCollider, RaycastHit)>();
