@@ -407,7 +407,7 @@ public class OldPlayerControl : MonoBehaviour {
 							// the finger moved down since last frame, so dragging down pushes
 							// forward.
 							rb.AddRelativeForce (Vector3.forward * 35000 * 100 * (lastTouchPos1.y - Input.GetTouch (0).position.y) / Screen.height * Time.deltaTime);
-							frontWheel.motorTorque = (lastTouchPos1.y) > Input.GetTouch (0).position.y ? -1f : 1f * Time.deltaTime;
+							frontWheel.motorTorque = ((lastTouchPos1.y) > Input.GetTouch (0).position.y ? -1f : 1f) * Time.deltaTime;
 						}
 
 						touchTimerToBrake1 = 0;
@@ -526,7 +526,7 @@ public class OldPlayerControl : MonoBehaviour {
 			if (Physics.Raycast (ray, out hit, 0.25f)) {
 				// The spline repeats its start and end points as control points so the path begins
 				// and ends at the resting position.
-				Vector3[] array = new Vector3[] {leftShoe.transform.localPosition, leftShoe.transform.localPosition, hit.point - leftShoe.transform.position + Vector3.up * 0.125f, hit.point - leftShoe.transform.position + Vector3.back * 0.25f + Vector3.up * 0.125f, leftShoe.transform.localPosition, leftShoe.transform.localPosition};
+				Vector3[] array = new Vector3[] {leftShoe.transform.localPosition, leftShoe.transform.localPosition, leftShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.up * 0.125f, leftShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.back * 0.25f + Vector3.up * 0.125f, leftShoe.transform.localPosition, leftShoe.transform.localPosition};
 
 				LTSpline baseSpline = new LTSpline (array);
 				LeanTween.moveLocal (leftShoe, baseSpline, 0.5f).setEase (LeanTweenType.easeInOutSine);
@@ -543,7 +543,7 @@ public class OldPlayerControl : MonoBehaviour {
 			RaycastHit hit;
 			Ray ray = new Ray (transform.position + Vector3.right * 0.25f, Vector3.down);
 			if (Physics.Raycast (ray, out hit, 0.25f)) {
-				Vector3[] array = new Vector3[] {rightShoe.transform.localPosition, rightShoe.transform.localPosition, hit.point - rightShoe.transform.position + Vector3.up * 0.125f, hit.point - rightShoe.transform.position + Vector3.back * 0.25f + Vector3.up * 0.125f, rightShoe.transform.localPosition, rightShoe.transform.localPosition};
+				Vector3[] array = new Vector3[] {rightShoe.transform.localPosition, rightShoe.transform.localPosition, rightShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.up * 0.125f, rightShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.back * 0.25f + Vector3.up * 0.125f, rightShoe.transform.localPosition, rightShoe.transform.localPosition};
 
 				LTSpline baseSpline = new LTSpline (array);
 				LeanTween.moveLocal (rightShoe, baseSpline, 0.5f).setEase (LeanTweenType.easeInOutSine);
@@ -719,13 +719,13 @@ public class OldPlayerControl : MonoBehaviour {
 				LeftShoeOut ();
 			} else {
 				LeanTween.moveLocalY (leftShoe, leftShoeOrigPos.y + 0.3f, 0.35f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (1).setDelay (0.1f);
-				LeanTween.moveLocalX (leftShoe, leftShoeOrigPos.x + finalZ > 0 ? 0.5f : -0.5f, 0.25f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (1).setDelay (0.2f);
+				LeanTween.moveLocalX (leftShoe, leftShoeOrigPos.x + (finalZ > 0 ? 0.5f : -0.5f), 0.25f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (1).setDelay (0.2f);
 
 				Vector3 localRot = new Vector3 (leftShoe.transform.localEulerAngles.x + 30, leftShoe.transform.localEulerAngles.y, 0);
 				LeanTween.rotateLocal (leftShoe, localRot, 0.25f).setLoopPingPong (1);
 
 				LeanTween.moveLocalY (rightShoe, rightShoeOrigPos.y + 0.3f, 0.35f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (1).setDelay (0.1f);				
-				LeanTween.moveLocalX (rightShoe, rightShoeOrigPos.x + finalZ > 0 ? 0.5f : -0.5f, 0.25f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (1).setDelay (0.2f);
+				LeanTween.moveLocalX (rightShoe, rightShoeOrigPos.x + (finalZ > 0 ? 0.5f : -0.5f), 0.25f).setEase (LeanTweenType.easeInOutSine).setLoopPingPong (1).setDelay (0.2f);
 
 				localRot = new Vector3 (rightShoe.transform.localEulerAngles.x + 30, rightShoe.transform.localEulerAngles.y, 0);
 				LeanTween.rotateLocal (rightShoe, localRot, 0.25f).setLoopPingPong (1);

@@ -777,8 +777,8 @@ public class PlayerAnimation : MonoBehaviour
                 {
                     leftShoe.transform.localPosition,
                     leftShoe.transform.localPosition,
-                    (hit.point - leftShoe.transform.position) + (Vector3.up * 0.125f),
-                    (hit.point - leftShoe.transform.position) + (Vector3.back * 0.25f) + (Vector3.up * 0.125f),
+                    leftShoe.transform.parent.InverseTransformPoint(hit.point) + (Vector3.up * 0.125f),
+                    leftShoe.transform.parent.InverseTransformPoint(hit.point) + (Vector3.back * 0.25f) + (Vector3.up * 0.125f),
                     leftShoe.transform.localPosition,
                     leftShoe.transform.localPosition
                 };
@@ -808,8 +808,8 @@ public class PlayerAnimation : MonoBehaviour
                 {
                     rightShoe.transform.localPosition,
                     rightShoe.transform.localPosition,
-                    (hit.point - rightShoe.transform.position) + (Vector3.up * 0.125f),
-                    (hit.point - rightShoe.transform.position) + (Vector3.back * 0.25f) + (Vector3.up * 0.125f),
+                    rightShoe.transform.parent.InverseTransformPoint(hit.point) + (Vector3.up * 0.125f),
+                    rightShoe.transform.parent.InverseTransformPoint(hit.point) + (Vector3.back * 0.25f) + (Vector3.up * 0.125f),
                     rightShoe.transform.localPosition,
                     rightShoe.transform.localPosition
                 };

@@ -164,13 +164,17 @@ public class PlayerControl : MonoBehaviour
                 if (targetSpeed > 0)
                     targetSpeed -= naturalBrake * Time.deltaTime;
 
-                if (finalX < 0)
+                // The ground's pitch, from -180 to 180 and negative nose down: downhill speeds up
+                // four times as fast as uphill slows. Example: 45° down adds 2 a second, 45° up
+                // takes 0.125.
+                float slope = Mathf.DeltaAngle(finalX, 0);
+                if (slope < 0)
                 {
-                    targetSpeed += (-finalX) * 4 * Time.deltaTime / 90;
+                    targetSpeed += (-slope) * 4 * Time.deltaTime / 90;
                 }
                 else
                 {
-                    targetSpeed += (-finalX) / 4 * Time.deltaTime / 90;
+                    targetSpeed += (-slope) / 4 * Time.deltaTime / 90;
                 }
             }
 
@@ -677,6 +681,11 @@ public class PlayerControl : MonoBehaviour
     /// </summary>
     public void ResetScooter()
     {
+        StopGrind();
+        StopBalancing();
+        speed = 0;
+        targetSpeed = 0;
+
         transform.position = originalPos;
         transform.rotation = originalRot;
         rb.velocity = Vector3.zero;

@@ -210,7 +210,15 @@ public class GameTests
         Assert.Equal(pc.maxSpeed / 2, pc.targetSpeed, 1);
         Engine.Step(1);
         Assert.Equal(pc.maxSpeed, pc.targetSpeed, 1);
-        Engine.Step(48);
+        // the push: the right foot steps down beside the deck to just above the ground, and back
+        float low = 1;
+        for (int i = 0; i < 48; i++)
+        {
+            Engine.Step(1);
+            low = Mathf.Min(low, pa.rightShoe.transform.position.y);
+        }
+        Assert.InRange(low, 0.1f, 0.15f);
+        Assert.True(Near(new Vector3(0.1f, 0.15f, -0.2f), pa.rightShoe.transform.localPosition));
         Assert.Equal(2f, pc.speed, 2);
         Engine.Step(150);
         Assert.InRange(pc.speed, pc.maxSpeed - 0.1f, pc.maxSpeed);
@@ -278,6 +286,14 @@ public class GameTests
         Assert.True(pc.transform.position.z > 31.5f);
         Engine.Step(1);
         Assert.False(bar.gameObject.activeSelf);
+
+        // a new session started mid-grind begins at rest at the start, the grind over
+        RideToRail(0, 0);
+        gc.ShowMenu();
+        gc.StartNewGameFreeStyle();
+        Engine.Step(10);
+        Assert.False(pc.grinding || pc.balancing);
+        Assert.True(Near(pc.originalPos, pc.transform.position));
 
         foreach (var (h, v, trick) in new[] { (0f, 0f, Trick.BoardSlide), (0f, -1f, Trick.TailGrind), (1f, 0f, Trick.SmithGrind), (-1f, 0f, Trick.FeebleGrind) })
         {
@@ -353,26 +369,38 @@ public class GameTests
         // up the ramp, the stick let go before the lip: the pitch follows the slope, then its jump box launches one too
         Play();
         RideAtRamp(1);
-        float climb = 0;
+        float climb = 0, drop = 0;
         for (int i = 0; i < 200 && !pc.bigJump; i++)
         {
             if (i == 120) Stick(0, 0);
             climb = Mathf.Max(climb, -Mathf.DeltaAngle(0, pc.transform.rotation.eulerAngles.x));
+            float target = pc.targetSpeed;
             Engine.Step(1);
+            if (i > 120) drop = Mathf.Max(drop, target - pc.targetSpeed);
         }
         Assert.True(pc.bigJump);
         Assert.InRange(climb, 40, 52);
+        // coasting up the 50° slope slows the rider by the natural brake and 50/360 of it more
+        Assert.Equal((1 + 50f / 360) * 0.02f, drop, 4);
 
         HandPlant(-1);
         Assert.True(pc.handPlant && pc.balancing);
         Assert.EndsWith("EggPlant\n", Combo);
         Assert.True(StepUntil(() => pc.crashed, 80));
         Assert.InRange(pc.transform.position.x, 8, 9.5f);
+        // control back, it lies facing down the slope and rolls down it
+        Assert.True(StepUntil(() => pc.transform.position.x < 7, 250));
         HandPlant(1);
         Assert.True(pc.handPlant);
         Assert.EndsWith("HandPlant\n", Combo);
         Press("Jump");
         Assert.False(pc.handPlant || pc.balancing || pc.crashed);
+        // customising mid-plant puts the rider back at the start, the plant over
+        HandPlant(1);
+        gc.ShowColorMenu();
+        Engine.Step(5);
+        Assert.False(pc.handPlant || pc.balancing || pc.GetComponent<Rigidbody>().isKinematic);
+        Assert.True(Near(pc.originalPos, pc.transform.position));
 
         foreach (var (v, pitch) in new[] { (1f, 45f), (-1f, 315f) })
         {

@@ -315,7 +315,15 @@ public class OldTests
         Start();
         Play();
         Swipe(200, 600, 200, 400, 2);
-        Engine.Step(30);
+        // the push: the left foot steps down beside the deck to just above the ground, and back
+        float low = 1;
+        for (int i = 0; i < 30; i++)
+        {
+            Engine.Step(1);
+            low = Mathf.Min(low, pc.leftShoe.transform.position.y);
+        }
+        Assert.InRange(low, 0.1f, 0.15f);
+        Assert.Equal(new Vector3(-0.1f, 0.15f, 0), pc.leftShoe.transform.localPosition);
         Input.Press(new Vector2(200, 100));
         Engine.Step(150);
         Input.Release();
