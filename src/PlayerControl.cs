@@ -164,9 +164,9 @@ public class PlayerControl : MonoBehaviour
                 if (targetSpeed > 0)
                     targetSpeed -= naturalBrake * Time.deltaTime;
 
-                // The ground's pitch, from -180 to 180 and negative nose down: downhill speeds up
-                // four times as fast as uphill slows. Example: 45° down adds 2 a second, 45° up
-                // takes 0.125.
+                // The ground's pitch, from -180 to 180 and negative nose down: downhill adds
+                // 4 × angle / 90 a second, uphill takes angle / 360. Example: 45° down adds 2 a
+                // second, 45° up takes 0.125.
                 float slope = Mathf.DeltaAngle(finalX, 0);
                 if (slope < 0)
                 {
