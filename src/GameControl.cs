@@ -24,7 +24,7 @@ public class GameControl : MonoBehaviour
 	TrickControl tc;
 	int TutorialStep;
 	int ShoeInt = 0, StickerInt = 0;
-	Transform bb;
+	Transform balanceBar;
 
 	public float playTimeToAd = 0;
 
@@ -38,7 +38,7 @@ public class GameControl : MonoBehaviour
 	{
 		pc = (PlayerControl)FindObjectOfType(typeof(PlayerControl));
 		pa = (PlayerAnimation)FindObjectOfType(typeof(PlayerAnimation));
-		bb = GameUI.transform.FindChild("BalanceBar");
+		balanceBar = GameUI.transform.FindChild("BalanceBar");
 		tc = (TrickControl)FindObjectOfType(typeof(TrickControl));
 
 		gameState = GameState.Menu;
@@ -394,8 +394,8 @@ public class GameControl : MonoBehaviour
 		playTimeToAd += Time.deltaTime;
 		if (pc.balancing)
 		{
-			bb.gameObject.SetActive(true);
-			bb.FindChild("Indicator").localPosition = new Vector3(pc.balancingDirection, bb.FindChild("Indicator").localPosition.y);
+			balanceBar.gameObject.SetActive(true);
+			balanceBar.FindChild("Indicator").localPosition = new Vector3(pc.balancingDirection, balanceBar.FindChild("Indicator").localPosition.y);
         }
 		else GameUI.transform.FindChild("BalanceBar").gameObject.SetActive(false);
 	}
