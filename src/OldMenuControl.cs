@@ -267,8 +267,8 @@ public class OldMenuControl : MonoBehaviour {
 			obj.transform.FindChild("Status").GetComponent<Text>().text = PlayerPrefs.GetFloat("Map"+currentMapInt+"Line"+i) == 0 ? "Incomplete" : PlayerPrefs.GetFloat("Map"+currentMapInt+"Line"+i).ToString("F1")+"s";
 			obj.transform.FindChild("LineNumber").GetComponent<Text>().text  = "Line "+(i+1);
 			//map play button
-			int xx = i;
-			obj.transform.FindChild("LinePlayButton").GetComponent<Button>().onClick.AddListener(()=> {StartNewGameLine(xx);});
+			int lineInt = i;
+			obj.transform.FindChild("LinePlayButton").GetComponent<Button>().onClick.AddListener(()=> {StartNewGameLine(lineInt);});
 
 		}
 	}

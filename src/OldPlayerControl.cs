@@ -526,9 +526,9 @@ public class OldPlayerControl : MonoBehaviour {
 			if (Physics.Raycast (ray, out hit, 0.25f)) {
 				// The spline repeats its start and end points as control points so the path begins
 				// and ends at the resting position.
-				Vector3[] array = new Vector3[] {leftShoe.transform.localPosition, leftShoe.transform.localPosition, leftShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.up * 0.125f, leftShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.back * 0.25f + Vector3.up * 0.125f, leftShoe.transform.localPosition, leftShoe.transform.localPosition};
+				Vector3[] path = new Vector3[] {leftShoe.transform.localPosition, leftShoe.transform.localPosition, leftShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.up * 0.125f, leftShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.back * 0.25f + Vector3.up * 0.125f, leftShoe.transform.localPosition, leftShoe.transform.localPosition};
 
-				LTSpline baseSpline = new LTSpline (array);
+				LTSpline baseSpline = new LTSpline (path);
 				LeanTween.moveLocal (leftShoe, baseSpline, 0.5f).setEase (LeanTweenType.easeInOutSine);
 
 				Vector3 localRot = new Vector3 (leftShoe.transform.localEulerAngles.x + 30, leftShoe.transform.localEulerAngles.y, 0);
@@ -543,9 +543,9 @@ public class OldPlayerControl : MonoBehaviour {
 			RaycastHit hit;
 			Ray ray = new Ray (transform.position + Vector3.right * 0.25f, Vector3.down);
 			if (Physics.Raycast (ray, out hit, 0.25f)) {
-				Vector3[] array = new Vector3[] {rightShoe.transform.localPosition, rightShoe.transform.localPosition, rightShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.up * 0.125f, rightShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.back * 0.25f + Vector3.up * 0.125f, rightShoe.transform.localPosition, rightShoe.transform.localPosition};
+				Vector3[] path = new Vector3[] {rightShoe.transform.localPosition, rightShoe.transform.localPosition, rightShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.up * 0.125f, rightShoe.transform.parent.InverseTransformPoint (hit.point) + Vector3.back * 0.25f + Vector3.up * 0.125f, rightShoe.transform.localPosition, rightShoe.transform.localPosition};
 
-				LTSpline baseSpline = new LTSpline (array);
+				LTSpline baseSpline = new LTSpline (path);
 				LeanTween.moveLocal (rightShoe, baseSpline, 0.5f).setEase (LeanTweenType.easeInOutSine);
 
 				Vector3 localRot = new Vector3 (rightShoe.transform.localEulerAngles.x + 30, rightShoe.transform.localEulerAngles.y, 0);
