@@ -48,7 +48,7 @@ public class GameControl : MonoBehaviour
 		colors = new List<Color>();
 		// Index 0 is always this fixed default color; a saved color, if any, goes at index 1, and
 		// 32 random colors follow.
-		colors.Add(new Color((float)31/255, 0, (float)54/255));
+		colors.Add(new Color(31f/255, 0, 54f/255));
 		if (PlayerPrefs.HasKey("FrameColor"))
 		{
 			string s = PlayerPrefs.GetString("FrameColor");
@@ -78,7 +78,7 @@ public class GameControl : MonoBehaviour
 		// comes back only through the saved "FrameColor" string at index 1.
 		for (int i = 0; i < 32; i++)
 		{
-			colors.Add(new Color(Random.Range(0f, 255f) / (float)255, Random.Range(0f, 255f) / (float)255, Random.Range(0f, 255f) / (float)255));
+			colors.Add(new Color(Random.Range(0f, 255f) / 255f, Random.Range(0f, 255f) / 255f, Random.Range(0f, 255f) / 255f));
 		}
 
 		if (PlayerPrefs.GetInt("ShoeInt") != 0)

@@ -315,7 +315,7 @@ public class OldMenuControl : MonoBehaviour {
 			// Coins are spaced at t = i/coinCount, so the last coin falls just short of the end of
 			// the path. A coin count of 0 spawns none, and the coin counter in Update then stays
 			// hidden.
-			Instantiate(coinPrefab,path.point((float)i/(float)coinCount)+Vector3.up*0.5f,Quaternion.identity);
+			Instantiate(coinPrefab,path.point((float)i/coinCount)+Vector3.up*0.5f,Quaternion.identity);
 		}
 		//combo text
 		ComboText("Follow the line!");
@@ -647,7 +647,7 @@ public class OldMenuControl : MonoBehaviour {
 	{
 		// Unlike ComboText, no fade-out is queued, so end text stays on screen until
 		// ClearComboText runs.
-		LeanTween.cancel(GameGUI.transform.FindChild("ComboText").gameObject);;
+		LeanTween.cancel(GameGUI.transform.FindChild("ComboText").gameObject);
 		GameGUI.transform.FindChild("ComboText").localPosition = Vector3.up*323f+Vector3.left*-400f;
 		LeanTween.moveLocalX(GameGUI.transform.FindChild("ComboText").gameObject,0,0.7f).setEase(LeanTweenType.easeOutSine);
 		LeanTween.alphaText(GameGUI.transform.FindChild("ComboText").GetComponent<RectTransform>(),1,0.7f).setEase(LeanTweenType.easeOutSine);
