@@ -334,8 +334,7 @@ public class PlayerControl : MonoBehaviour
             {
                 // Any other contact counts as a landing and snaps the rider to the last surface
                 // pose.
-                Quaternion updateTargetRotation = Quaternion.Euler(finalX, rb.rotation.eulerAngles.y, finalZ);
-                rb.rotation = updateTargetRotation;
+                rb.rotation = Quaternion.Euler(finalX, rb.rotation.eulerAngles.y, finalZ);
                 grounded = true;
             }
 
@@ -390,8 +389,7 @@ public class PlayerControl : MonoBehaviour
 
             // Points the nose straight up. Kinematic mode stops physics from moving the body
             // during the pose.
-            Quaternion newRotation = Quaternion.LookRotation(Vector3.up, Vector3.Cross(transform.right, Vector3.down));
-            rb.rotation = newRotation;
+            rb.rotation = Quaternion.LookRotation(Vector3.up, Vector3.Cross(transform.right, Vector3.down));
             rb.isKinematic = true;
 
             handPlant = true;
@@ -434,8 +432,7 @@ public class PlayerControl : MonoBehaviour
 
     void BigJump()
     {
-        Quaternion newRotation = Quaternion.LookRotation(Vector3.up, Vector3.Cross(transform.right, Vector3.down));
-        rb.rotation = newRotation;
+        rb.rotation = Quaternion.LookRotation(Vector3.up, Vector3.Cross(transform.right, Vector3.down));
         rb.isKinematic = true;
         bigJump = true;
         grounded = false;
@@ -446,7 +443,7 @@ public class PlayerControl : MonoBehaviour
 
 		// The rise is speed × 0.4 units over speed / maxSpeed seconds. Example: at speed 6 and max
 		// 6 the rider rises 2.4 units in 1 s.
-		LeanTween.move(rb.gameObject, transform.position + Vector3.up * speed * 0.4f, speed / maxSpeed * 1).setEase(LeanTweenType.easeOutSine).setOnComplete((object success) => {
+		LeanTween.move(rb.gameObject, transform.position + Vector3.up * speed * 0.4f, speed / maxSpeed).setEase(LeanTweenType.easeOutSine).setOnComplete((object success) => {
 
 			rb.isKinematic = false;
 			rb.rotation = Quaternion.LookRotation(Vector3.down, transform.up);
